@@ -25,6 +25,8 @@ namespace Regie_Synchro2
     public int ModeLum { get; set; } = Constants.lum_auto;
     public int LumRetard { get; set; } = Constants.lum_retard_off;
     public double TimeStartRetard { get; set; } = 0;
+    public string UpdateBaseUrl { get; set; } = "https://updates.example/download/rs2/";
+    public string AddressListBaseUrl { get; set; } = "https://regie-synchro.example/download/rs2/";
 
     public AppSettings() { }
 
@@ -68,14 +70,14 @@ namespace Regie_Synchro2
                 "1. Rétablissez le dossier et/ou le réseau et choisissez Recommencer." + Environment.NewLine +
                 "2. Choisissez Continuer pour définir le nouvel emplacement (vide si l'ancien a été effacé)." + Environment.NewLine +
                 "3. Choissez Annuler pour fermer l'application",
-                "Dossier introuvable.", MessageBoxButtons.CancelTryContinue
+                "Dossier introuvable.", MessageBoxButtons.AbortRetryIgnore
                 );
           switch (dr)
           {
-            case DialogResult.Cancel:
+            case DialogResult.Abort:
               Application.Exit();
               break;
-            case DialogResult.Continue:
+            case DialogResult.Ignore:
               SetRSFolder();
               if (RsFolder == "") Application.Exit();
               break;
@@ -91,11 +93,10 @@ namespace Regie_Synchro2
       string tmp = (string)rk.GetValue("rs_folder", "");
       if (Directory.Exists(tmp))
       {
-        fbd.InitialDirectory = tmp;
+        fbd.SelectedPath = tmp;
       }
       else
       {
-        fbd.InitialDirectory = "C:\\";
         fbd.SelectedPath = "RegieSynchro2";
       }
       DialogResult dr = fbd.ShowDialog();
@@ -104,6 +105,8 @@ namespace Regie_Synchro2
         tmp = string.Concat(
             fbd.SelectedPath
             );
+        // Mono : la clé ouverte avant le dialogue est invalidée quand une autre est fermée
+        rk = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Welritra\\RS2");
         rk.SetValue("rs_folder", tmp);
         rk.Close();
         if (!Directory.Exists(tmp))

@@ -11,7 +11,6 @@ namespace Regie_Synchro2
     {
       Application.EnableVisualStyles();
       Application.SetCompatibleTextRenderingDefault(false);
-      Application.SetHighDpiMode(HighDpiMode.SystemAware);
     }
   }
 }

@@ -305,7 +305,7 @@ namespace Regie_Synchro2
             // Durations are stored as the decimal form of the double's 64 bits, which round-trips
             // exactly and does not depend on locale. For example, 4609434218613702656 is 1.5
             // seconds.
-            double duration_num = BitConverter.UInt64BitsToDouble(value);
+            double duration_num = BitConverter.Int64BitsToDouble((long)value);
             dgv_numero.Rows.Add(name_num, duration_num, audio_num, filename, GetUnitag(filename));
             F.Close();
             return dgv_numero.Rows.Count - 1;
@@ -395,7 +395,7 @@ namespace Regie_Synchro2
                 }
                 else
                 {
-                    duration_num = BitConverter.UInt64BitsToDouble(value);
+                    duration_num = BitConverter.Int64BitsToDouble((long)value);
                     dgv_numero.Rows.Add(name_num, duration_num, audio_num, filename, GetUnitag(filename));
                     erreur = dgv_numero.Rows.Count - 1;
                 }
@@ -488,7 +488,7 @@ namespace Regie_Synchro2
                 str = ligne.Substring(pos, posvirg - pos);
                 if (ulong.TryParse(str, out value))
                 {
-                    lum_ligne.dtime = BitConverter.UInt64BitsToDouble(value);
+                    lum_ligne.dtime = BitConverter.Int64BitsToDouble((long)value);
                     // The displayed time is the time inside the act. Only dtime gets the offset.
                     // For example, a cue at 12.5 s in an act starting at 60 s shows "00:12.500"
                     // with dtime 72.5.
@@ -541,7 +541,7 @@ namespace Regie_Synchro2
                 //ecriture du nom du fichier audio
                 F.WriteLine(dgv_numero.Rows[index_num_edit].Cells["aud_file"].Value!.ToString());
                 //ecriture la durée du numéro
-                F.WriteLine(BitConverter.DoubleToUInt64Bits((double)dgv_numero.Rows[index_num_edit].Cells["duration"].Value!).ToString());
+                F.WriteLine(((ulong)BitConverter.DoubleToInt64Bits((double)dgv_numero.Rows[index_num_edit].Cells["duration"].Value!)).ToString());
                 // Clearing the current cell ends any edit in progress, so the value being typed is
                 // in the grid before the rows are read.
                 if (dgv_lumiere.CurrentCell != null)
@@ -567,7 +567,7 @@ namespace Regie_Synchro2
 
                     txt += bo + ";";
                     txt += dgv_lumiere.Rows[i].Cells["lum_trig"].Value!.ToString() + ";";
-                    txt += BitConverter.DoubleToUInt64Bits((double)dgv_lumiere.Rows[i].Cells["lum_dtime"].Value!).ToString() + ";";
+                    txt += ((ulong)BitConverter.DoubleToInt64Bits((double)dgv_lumiere.Rows[i].Cells["lum_dtime"].Value!)).ToString() + ";";
                     bo = "0";
                     if ((bool)dgv_lumiere.Rows[i].Cells["attente"].Value!)
                         bo = "1";
@@ -631,7 +631,7 @@ namespace Regie_Synchro2
                 //ecriture du nom du fichier audio
                 F.WriteLine(dgv_numero.Rows[index_num_edit].Cells["aud_file"].Value!.ToString());
                 //ecriture la durée du numéro
-                F.WriteLine(BitConverter.DoubleToUInt64Bits((double)dgv_numero.Rows[index_num_edit].Cells["duration"].Value!).ToString());
+                F.WriteLine(((ulong)BitConverter.DoubleToInt64Bits((double)dgv_numero.Rows[index_num_edit].Cells["duration"].Value!)).ToString());
                 if (dgv_lumiere.CurrentCell != null)
                 {
                     dgv_lumiere.CurrentCell = null;
@@ -656,7 +656,7 @@ namespace Regie_Synchro2
 
                         txt += bo + ";";
                         txt += dgv_lumiere.Rows[i].Cells["lum_trig"].Value!.ToString() + ";";
-                        txt += BitConverter.DoubleToUInt64Bits((double)dgv_lumiere.Rows[i].Cells["lum_dtime"].Value!).ToString() + ";";
+                        txt += ((ulong)BitConverter.DoubleToInt64Bits((double)dgv_lumiere.Rows[i].Cells["lum_dtime"].Value!)).ToString() + ";";
                         bo = "0";
                         if ((bool)dgv_lumiere.Rows[i].Cells["attente"].Value!)
                             bo = "1";
@@ -1023,7 +1023,7 @@ namespace Regie_Synchro2
         /// </summary>
         private void SetMode()
         {
-            if (AppSets.ModeEnCours == Mode.Edition)
+            if (AppSets.ModeEnCours == Constants.mode_edit)
             {
                 //Menu
                 dgv_numero.ContextMenuStrip = cMStrip1;
@@ -1059,7 +1059,7 @@ namespace Regie_Synchro2
                 duree_finished = 0;
                 AppSets.ClearSaveNum();
             }
-            else if (AppSets.ModeEnCours == Mode.Playing)
+            else if (AppSets.ModeEnCours == Constants.mode_show)
             {
                 //Menu
                 dgv_numero.ContextMenuStrip = cMStrip3;
@@ -1086,6 +1086,9 @@ namespace Regie_Synchro2
                 index_start_numero = 0;
                 InitRegie(index_start_numero);
             }
+
+            MenuModeEdition.Checked = AppSets.ModeEnCours == Constants.mode_edit;
+            MenuModeSpectacle.Checked = AppSets.ModeEnCours == Constants.mode_show;
         }
 
         /// <summary>

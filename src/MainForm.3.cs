@@ -98,6 +98,107 @@ namespace Regie_Synchro2
         internal static AppSettings AppSets;
         internal static Forms_Rem forms_rem;
 
+        public struct Recent_Regies
+        {
+            public string regie_name;
+            public string regie_file;
+        }
+
+        public struct Ligne_lumiere
+        {
+            public string comm;
+            public bool attente;
+            public string time;
+            public bool bo;
+            public string trig;
+            public double dtime;
+        }
+
+        private List<Recent_Regies> list_recent_regie = new List<Recent_Regies>();
+        public string file_regie;
+        public string titre_mainform = "";
+        private string instance_id = "0";
+        private bool disable_check_numsave = false;
+        public int index_num_edit = -1; // -1 = aucun numéro en édition
+        private List<DataGridViewRow> cut_rows = new List<DataGridViewRow>();
+        private int index_dgv_numero = -1;
+        private Rectangle dragBoxFromMouseDown = Rectangle.Empty;
+        private int rowIndexFromMouseDown = -1;
+        private int rowIndexOfItemUnderMouseToDrop = -1;
+
+        public MainForm()
+        {
+            InitializeComponent();
+            AppSets = new AppSettings();
+            app_time = DateTime.Now;
+            app_stpwatch = Stopwatch.StartNew();
+            forms_rem = new Forms_Rem();
+            player = new WMPLib.WindowsMediaPlayer();
+            player.PlayStateChange += PlayerPlayStateChange;
+            Interface_Usb = new SerialInterface();
+            Interface_Usb.InitializeSerial();
+            RemMon = new RemoteMonitor();
+            tx_cpt = new TextBox[,] { { tx_regie_duree, tx_regie_position, tx_regie_restant }, { tx_num_duree, tx_num_position, tx_num_restant } };
+            color_encours = Color.LimeGreen;
+            color_next = Color.Orange;
+            titre_mainform = Assembly.GetExecutingAssembly().GetCustomAttribute<AssemblyTitleAttribute>().Title;
+            Text = titre_mainform;
+
+            // Affichage développeur (1) : les colonnes internes des grilles sont visibles
+            Microsoft.Win32.RegistryKey rkey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Welritra\RS2");
+            bool affichage_dev = (int)rkey.GetValue("affichage", 0) == 1;
+            rkey.Close();
+            foreach (string col in new[] { "duration", "aud_file", "num_file", "unitag" }) dgv_numero.Columns[col].Visible = affichage_dev;
+            dgv_lumiere.Columns["lum_dtime"].Visible = affichage_dev;
+            dgv_lumiere.Columns["unitag"].Visible = affichage_dev;
+
+            SetMode();
+        }
+
+        private void MainForm_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            if (!force_closing)
+            {
+                CheckNumSave();
+                CheckRegieSave();
+            }
+
+            if (AppSets.RsFolder == "") return;
+
+            // Position des fenêtres, relue par tmr_Start_Tick dans le même ordre
+            Rectangle bounds = WindowState == FormWindowState.Normal ? Bounds : RestoreBounds;
+            forms_rem.main_top = bounds.Top;
+            forms_rem.main_left = bounds.Left;
+            forms_rem.main_width = bounds.Width;
+            forms_rem.main_height = bounds.Height;
+            if (bigChrono != null)
+            {
+                forms_rem.chrono_top = bigChrono.Top;
+                forms_rem.chrono_left = bigChrono.Left;
+                forms_rem.chrono_width = bigChrono.Width;
+                forms_rem.chrono_height = bigChrono.Height;
+                forms_rem.chrono_back_color = bigChrono.BackColor.ToArgb();
+                forms_rem.chrono_text_color = bigChrono.ForeColor.ToArgb();
+            }
+
+            try
+            {
+                File.WriteAllLines(Path.Combine(AppSets.RsFolder, "download", "forms_rem.txt"), new[] {
+                    forms_rem.main_top, forms_rem.main_left, forms_rem.main_width, forms_rem.main_height,
+                    forms_rem.chrono_top, forms_rem.chrono_left, forms_rem.chrono_width, forms_rem.chrono_height,
+                    forms_rem.chrono_back_color, forms_rem.chrono_text_color }.Select(v => v.ToString()));
+            }
+            catch { }
+
+            AppSets.FlushLog();
+        }
+
+        private void tmr_NTP_Tick(object sender, EventArgs e)
+        {
+            tmr_NTP.Enabled = false;
+            SyncWithNTP();
+        }
+
         private void InitRegie(int rowindex = 0)
         {
             duree_regie = SetDgvLumiereRegie(rowindex);
@@ -710,6 +811,8 @@ namespace Regie_Synchro2
             // On charge les valeurs depuis la base de registres
             Microsoft.Win32.RegistryKey rkey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Welritra\RS2");
             AppSets.PulseTime = (int)rkey.GetValue("timing_pulse", 100);
+            AppSets.UpdateBaseUrl = (string)rkey.GetValue("update_url", AppSets.UpdateBaseUrl);
+            AppSets.AddressListBaseUrl = (string)rkey.GetValue("address_list_url", AppSets.AddressListBaseUrl);
             rkey.Close();
             rkey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Welritra\RS2");
             timing_audio = (int)rkey.GetValue("timing_audio", 10);

@@ -37,6 +37,8 @@ namespace Regie_Synchro2
                     if (tmp < 1) tmp = 1;
 
                     long lg = BitConverter.DoubleToInt64Bits(tmp);
+                    // Mono : la clé ouverte avant l'InputBox est invalidée quand une autre est fermée
+                    rk = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Welritra\\RS2");
                     rk.SetValue("timing_retard", lg, RegistryValueKind.QWord);
 
                     AppSets.TimeOutRetard = tmp;
@@ -99,12 +101,12 @@ namespace Regie_Synchro2
                 {
                     using (HttpClient client = new())
                     {
-                        using (Task<string> task_liste = client.GetStringAsync("https://regie-synchro.example/download/rs2/autorxaz.txt"))
+                        using (Task<string> task_liste = client.GetStringAsync(AppSets.AddressListBaseUrl + "autorxaz.txt"))
                         {
                             string s1 = task_liste.Result.ToString();
 
                             string[] adresses = s1.Split(new[] { '\r', '\n', ',', ';', ' ', '\t' },
-                                StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+                                StringSplitOptions.RemoveEmptyEntries);
 
                             bool trouve = adresses.Contains(s.Trim(), StringComparer.Ordinal);
 
@@ -123,7 +125,9 @@ namespace Regie_Synchro2
                 }
             }
 
-            string tmp = RandomNumberGenerator.GetInt32(100000, 999999).ToString();
+            byte[] rnd = new byte[4];
+            using (RandomNumberGenerator rng = RandomNumberGenerator.Create()) rng.GetBytes(rnd);
+            string tmp = (100000 + BitConverter.ToUInt32(rnd, 0) % 899999).ToString();
 
             prompt = "Régie Synchro" + System.Environment.NewLine +
                 "Votre mot de passe a été réinitialisé : " + tmp;
@@ -240,6 +244,111 @@ namespace Regie_Synchro2
             }
 
             Utils.InstallDriver();
+        }
+
+        private void MenuFichierRegieNew_Click(object sender, EventArgs e)
+        {
+            CheckRegieSave();
+            ClearRegie();
+            SaveRegie();
+        }
+
+        private void MenuFichierRegieOpen_Click(object sender, EventArgs e)
+        {
+            CheckRegieSave();
+            using (OpenFileDialog ofd = new OpenFileDialog())
+            {
+                ofd.InitialDirectory = AppSets.RsFolder;
+                ofd.Filter = "Régies (*.rsrgi)|*.rsrgi";
+                if (ofd.ShowDialog(this) == DialogResult.OK) OpenRegie(ofd.FileName);
+            }
+        }
+
+        private void MenuFichierRegieSave_Click(object sender, EventArgs e)
+        {
+            SaveRegie();
+        }
+
+        private void MenuFichierRegieSaveAs_Click(object sender, EventArgs e)
+        {
+            if (!MakeRS2Name("regiesaveas", out string new_name, out string new_file, out _)) return;
+            name_regie = new_name;
+            file_regie = new_file;
+            Text = name_regie + " - " + titre_mainform;
+            SaveRegie();
+        }
+
+        private void MenuFichierRegieRenommer_Click(object sender, EventArgs e)
+        {
+            if (string.IsNullOrEmpty(file_regie)) return;
+            if (!MakeRS2Name("regierename", out string new_name, out _, out _, name_regie, file_regie)) return;
+            name_regie = new_name;
+            Text = name_regie + " - " + titre_mainform;
+            SaveRegie();
+            SaveRecentRegie(new_name);
+        }
+
+        private void MenuFichierFermerRegie_Click(object sender, EventArgs e)
+        {
+            CheckRegieSave();
+            ClearRegie();
+        }
+
+        private void MenuNumeroNew_Click(object sender, EventArgs e)
+        {
+            if (!MakeRS2Name("numnew", out string new_name, out _, out _)) return;
+            using (OpenFileDialog ofd = new OpenFileDialog())
+            {
+                ofd.Filter = "Fichiers audio|*.wav;*.mp3;*.wma|Tous les fichiers|*.*";
+                if (ofd.ShowDialog(this) != DialogResult.OK) return;
+                player.URL = ofd.FileName;
+                AddNumero(new_name, player.currentMedia.duration, ofd.FileName, false);
+            }
+        }
+
+        private void MenuNumeroSaveAs_Click(object sender, EventArgs e)
+        {
+            if (index_num_edit == -1) return;
+            if (!MakeRS2Name("numsaveas", out string new_name, out _, out _)) return;
+            AddNumero(new_name, (double)dgv_numero.Rows[index_num_edit].Cells["duration"].Value,
+                (string)dgv_numero.Rows[index_num_edit].Cells["aud_file"].Value, true);
+        }
+
+        // Le numéro est ajouté sans fichier : SaveNumero_donotuse lui donne son fichier et la copie
+        // de son audio. Une copie garde les lumières du numéro en cours.
+        private void AddNumero(string new_name, double duree, string audio, bool save_as)
+        {
+            disable_check_numsave = true;
+            index_num_edit = dgv_numero.Rows.Add(new_name, duree, audio, "", "");
+            if (!save_as)
+            {
+                dgv_lumiere.Rows.Clear();
+                dgv_lumiere.Rows.Add(new_name, false, TimDoubleToString(0, 3), false, "000", 0d, "");
+            }
+            SaveNumero_donotuse(save_as);
+            dgv_numero.CurrentCell = dgv_numero.Rows[index_num_edit].Cells["name"];
+            disable_check_numsave = false;
+            AppSets.RequestSaveRegie();
+        }
+
+        private void MenuModeEdition_Click(object sender, EventArgs e)
+        {
+            if (!VerifPassword()) return;
+            AppSets.SetModeAsEdit();
+            SetMode();
+        }
+
+        private void MenuModeSpectacle_Click(object sender, EventArgs e)
+        {
+            CheckNumSave();
+            CheckRegieSave();
+            AppSets.SetModeAsSpectacle();
+            SetMode();
+        }
+
+        private void MenuReglageScrollAudio_Click(object sender, EventArgs e)
+        {
+            SetScrollAudio();
         }
 
         //========================================================

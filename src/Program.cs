@@ -15,6 +15,16 @@ using Microsoft.Win32;
 
 namespace Regie_Synchro2
 {
+  internal static class Program
+  {
+    [STAThread]
+    static void Main()
+    {
+      ApplicationConfiguration.Initialize();
+      Application.Run(new MainForm());
+    }
+  }
+
   internal class SerialInterface
   {   
     //types
@@ -298,7 +308,7 @@ namespace Regie_Synchro2
 				List<UpdateInfos> update_infos = new List<UpdateInfos>();
 				using (var client = new System.Net.Http.HttpClient())
 				{
-					using (var s = client.GetStringAsync("https://updates.example/download/rs2/vers_x.txt"))
+					using (var s = client.GetStringAsync(MainForm.AppSets.UpdateBaseUrl + "vers_x.txt"))
 					{
 						string str = s.Result.ToString();
 						string[] str_splited = str.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
@@ -345,7 +355,7 @@ namespace Regie_Synchro2
 								MainForm.AppSets.UpdateFileName = update_file;
 								if (!File.Exists(MainForm.AppSets.UpdateFileName))
 								{
-									using (var s = client.GetStreamAsync("https://updates.example/download/rs2/" + tmp_programs.First().Filename))
+									using (var s = client.GetStreamAsync(MainForm.AppSets.UpdateBaseUrl + tmp_programs.First().Filename))
 									{
 										using (var fs = new FileStream(MainForm.AppSets.UpdateFileName, FileMode.OpenOrCreate))
 										{
@@ -435,7 +445,7 @@ namespace Regie_Synchro2
 	public static bool IsDriverInstalled()
 	{
 		bool installed = false;
-		using (RegistryKey key = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, Environment.MachineName, RegistryView.Registry32))
+		using (RegistryKey key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
 		{
 			RegistryKey programsKey = key.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall");
 			string[] programNames = programsKey.GetSubKeyNames();
@@ -455,7 +465,7 @@ namespace Regie_Synchro2
 		}
 		if ((!installed) && (Environment.Is64BitOperatingSystem == true))
 		{
-			using (RegistryKey key = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, Environment.MachineName, RegistryView.Registry64))
+			using (RegistryKey key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
 			{
 				RegistryKey programsKey = key.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall");
 				string[] programNames = programsKey.GetSubKeyNames();
