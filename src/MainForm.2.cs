@@ -396,7 +396,10 @@ namespace Regie_Synchro2
                 else
                 {
                     duration_num = BitConverter.Int64BitsToDouble((long)value);
-                    dgv_numero.Rows.Add(name_num, duration_num, audio_num, filename, GetUnitag(filename));
+                    // Mono : Rows.Add(valeurs) rend la ligne courante avant de la remplir
+                    DataGridViewRow row = new DataGridViewRow();
+                    row.CreateCells(dgv_numero, name_num, duration_num, audio_num, filename, GetUnitag(filename));
+                    dgv_numero.Rows.Add(row);
                     erreur = dgv_numero.Rows.Count - 1;
                 }
 

@@ -152,6 +152,10 @@ namespace Regie_Synchro2
             dgv_lumiere.Columns["lum_dtime"].Visible = affichage_dev;
             dgv_lumiere.Columns["unitag"].Visible = affichage_dev;
 
+            // Mono ne redessine pas une cellule dont le style change
+            dgv_numero.CellStyleChanged += (s, e) => dgv_numero.InvalidateCell(e.ColumnIndex, e.RowIndex);
+            dgv_lumiere.CellStyleChanged += (s, e) => dgv_lumiere.InvalidateCell(e.ColumnIndex, e.RowIndex);
+
             SetMode();
         }
 
@@ -355,7 +359,8 @@ namespace Regie_Synchro2
 
                     // The next track is started by tmr_PlayNext after timing_audio ms rather than
                     // directly from inside this player event handler.
-                    if (index_numero <= dgv_numero.Rows.GetLastRow(DataGridViewElementStates.None))
+                    // Rows.Count plutôt que GetLastRow(None), qui rend -1 sous Mono
+                    if (index_numero < dgv_numero.Rows.Count)
                     {
                         player.URL = Path.Combine(AppSets.RsFolder, dgv_numero.Rows[index_numero].Cells["aud_file"].Value.ToString());
                         tx_cpt[1, 0].Text = TimDoubleToString((double)dgv_numero.Rows[index_numero].Cells["duration"].Value, 0);

@@ -319,7 +319,9 @@ namespace Regie_Synchro2
         private void AddNumero(string new_name, double duree, string audio, bool save_as)
         {
             disable_check_numsave = true;
-            index_num_edit = dgv_numero.Rows.Add(new_name, duree, audio, "", "");
+            DataGridViewRow row = new DataGridViewRow();
+            row.CreateCells(dgv_numero, new_name, duree, audio, "", "");
+            index_num_edit = dgv_numero.Rows.Add(row);
             if (!save_as)
             {
                 dgv_lumiere.Rows.Clear();
@@ -702,22 +704,23 @@ namespace Regie_Synchro2
         {
             if (AppSets.ModeEnCours == 1) return;
 
+            // KeyCode plutôt que KeyValue : sous Mono, KeyValue contient aussi les modificateurs
             if (key.KeyValue == 46)
             {
                 // suppr
                 dgv_numero_Supprimer();
             }
-            else if (key.KeyValue == 88 && key.Control)
+            else if ((int)key.KeyCode == 88 && key.Control)
             {
                 // ctrl X
                 coupertoolStripMenuItem1_Click(null, null);
             }
-            else if (key.KeyValue == 86 && key.Control)
+            else if ((int)key.KeyCode == 86 && key.Control)
             {
                 // ctrl V
                 collertoolStripMenuItem1_Click(null, null);
             }
-            else if (key.KeyValue == 83 && key.Control)
+            else if ((int)key.KeyCode == 83 && key.Control)
             {
                 // Sauve
                 SaveNumero();
@@ -900,7 +903,7 @@ namespace Regie_Synchro2
             {
                 dgv_lumiere_Supprimer();
             }
-            else if (key.KeyValue == 83 && key.Control)
+            else if ((int)key.KeyCode == 83 && key.Control)
             {
                 // Sauve
                 SaveNumero();

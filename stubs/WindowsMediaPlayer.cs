@@ -1,13 +1,13 @@
 // Stand-in for Windows Media Player's COM control (a renderer, not to be had under Mono).
 // It plays no sound: it loads the file, reads its duration from a WAV (RIFF) header, and keeps
 // the position with real time while "playing". Only the members the program uses are here.
-// Like the control, it raises PlayStateChange from the UI message loop, after the call that
-// changed the state has returned.
+// Like the control, it raises PlayStateChange from the UI message loop (its own timer), after
+// the call that changed the state has returned. A file set in URL is loaded, not started.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
-using System.Threading;
 
 namespace WMPLib
 {
@@ -19,21 +19,25 @@ namespace WMPLib
     public PlayerMedia currentMedia;
     public WMPPlayState playState = WMPPlayState.wmppsUndefined;
 
-    private readonly SynchronizationContext ui_context;
-    private readonly System.Windows.Forms.Timer end_timer = new System.Windows.Forms.Timer { Interval = 10 };
+    private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 10 };
+    private readonly Queue<WMPPlayState> events = new Queue<WMPPlayState>();
     private string url = "";
 
     public WindowsMediaPlayer()
     {
       controls = new PlayerControls(this);
-      ui_context = SynchronizationContext.Current ?? new System.Windows.Forms.WindowsFormsSynchronizationContext();
-      end_timer.Tick += (sender, e) =>
+      timer.Tick += (sender, e) =>
       {
         if (playState == WMPPlayState.wmppsPlaying && controls.currentPosition >= currentMedia.duration)
         {
           SetState(WMPPlayState.wmppsMediaEnded);
           controls.stop();
         }
+        while (events.Count > 0)
+        {
+          PlayStateChange?.Invoke((int)events.Dequeue());
+        }
+        timer.Enabled = playState == WMPPlayState.wmppsPlaying || events.Count > 0;
       };
     }
 
@@ -44,7 +48,8 @@ namespace WMPLib
       {
         url = value;
         currentMedia = new PlayerMedia { duration = WavDuration(value) };
-        controls.stop();
+        controls.Halt();
+        playState = WMPPlayState.wmppsReady;
       }
     }
 
@@ -52,8 +57,8 @@ namespace WMPLib
     {
       if (state == playState) return;
       playState = state;
-      end_timer.Enabled = state == WMPPlayState.wmppsPlaying;
-      ui_context.Post(_ => PlayStateChange?.Invoke((int)state), null);
+      events.Enqueue(state);
+      timer.Enabled = true;
     }
 
     // Duration in seconds of a RIFF/WAVE file: size of the "data" chunk / bytes per second of
@@ -145,9 +150,14 @@ namespace WMPLib
 
     public void stop()
     {
+      Halt();
+      player.SetState(WMPPlayState.wmppsStopped);
+    }
+
+    internal void Halt()
+    {
       clock.Reset();
       start_position = 0;
-      player.SetState(WMPPlayState.wmppsStopped);
     }
   }
 }
