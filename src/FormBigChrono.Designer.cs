@@ -24,20 +24,18 @@ namespace Regie_Synchro2
       // lab_position
       // 
       this.lab_position.Dock = System.Windows.Forms.DockStyle.Top;
-      this.lab_position.Font = new System.Drawing.Font("Microsoft Sans Serif", 36F, System.Drawing.FontStyle.Bold);
+      this.lab_position.Font = new System.Drawing.Font("Microsoft Sans Serif", 32F, System.Drawing.FontStyle.Bold);
       this.lab_position.Name = "lab_position";
-      this.lab_position.Size = new System.Drawing.Size(300, 70);
+      this.lab_position.Size = new System.Drawing.Size(320, 70);
       this.lab_position.TabIndex = 0;
-      this.lab_position.Text = "00:00.0";
       this.lab_position.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
       // 
       // lab_restant
       // 
       this.lab_restant.Dock = System.Windows.Forms.DockStyle.Fill;
-      this.lab_restant.Font = new System.Drawing.Font("Microsoft Sans Serif", 36F, System.Drawing.FontStyle.Bold);
+      this.lab_restant.Font = new System.Drawing.Font("Microsoft Sans Serif", 32F, System.Drawing.FontStyle.Bold);
       this.lab_restant.Name = "lab_restant";
       this.lab_restant.TabIndex = 1;
-      this.lab_restant.Text = "00:00";
       this.lab_restant.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
       // 
       // tmr_Chrono
@@ -49,7 +47,7 @@ namespace Regie_Synchro2
       // FormBigChrono
       // 
       this.BackColor = System.Drawing.Color.Black;
-      this.ClientSize = new System.Drawing.Size(300, 140);
+      this.ClientSize = new System.Drawing.Size(320, 140);
       this.Controls.Add(this.lab_restant);
       this.Controls.Add(this.lab_position);
       this.ForeColor = System.Drawing.Color.Lime;

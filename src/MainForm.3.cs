@@ -464,8 +464,8 @@ namespace Regie_Synchro2
         private void SetModeLum(int mode)
         {
             AppSets.ModeLum = mode;
-            // Mode 1 is manual and mode 0 is automatic. Other values, such as 2, which is tested
-            // elsewhere for the delayed state, change the mode without repainting the buttons.
+            // Mode 1 is manual and mode 0 is automatic. Other values change the mode without
+            // repainting the buttons.
             if (AppSets.ModeLum == 1)
             {
                 btn_Manuel_Lum.BackColor = Color.Yellow;
@@ -553,9 +553,9 @@ namespace Regie_Synchro2
 
         private void tmr_Cligno_Attente_Tick(object sender, EventArgs e)
         {
-            // The button blinks red while a delay is armed (1) or mode 2 is active. Otherwise the
+            // The button blinks red while a delay is armed (1) or a wait cue holds (2). Otherwise the
             // timer stops itself and clears the delay state.
-            if (AppSets.LumRetard == 1 || AppSets.ModeLum == 2)
+            if (AppSets.LumRetard == 1 || AppSets.LumRetard == 2)
             {
                 if (btn_Retarde_Lum.BackColor == Color.Red)
                 {

@@ -272,6 +272,11 @@ namespace Regie_Synchro2
         private void MenuFichierRegieSaveAs_Click(object sender, EventArgs e)
         {
             if (!MakeRS2Name("regiesaveas", out string new_name, out string new_file, out _)) return;
+            SaveRegieSous(new_name, new_file);
+        }
+
+        private void SaveRegieSous(string new_name, string new_file)
+        {
             name_regie = new_name;
             file_regie = new_file;
             Text = name_regie + " - " + titre_mainform;
@@ -282,6 +287,11 @@ namespace Regie_Synchro2
         {
             if (string.IsNullOrEmpty(file_regie)) return;
             if (!MakeRS2Name("regierename", out string new_name, out _, out _, name_regie, file_regie)) return;
+            RenommerRegie(new_name);
+        }
+
+        private void RenommerRegie(string new_name)
+        {
             name_regie = new_name;
             Text = name_regie + " - " + titre_mainform;
             SaveRegie();
@@ -300,9 +310,7 @@ namespace Regie_Synchro2
             using (OpenFileDialog ofd = new OpenFileDialog())
             {
                 ofd.Filter = "Fichiers audio|*.wav;*.mp3;*.wma|Tous les fichiers|*.*";
-                if (ofd.ShowDialog(this) != DialogResult.OK) return;
-                player.URL = ofd.FileName;
-                AddNumero(new_name, player.currentMedia.duration, ofd.FileName, false);
+                if (ofd.ShowDialog(this) == DialogResult.OK) AddNumero(new_name, ofd.FileName);
             }
         }
 
@@ -310,14 +318,26 @@ namespace Regie_Synchro2
         {
             if (index_num_edit == -1) return;
             if (!MakeRS2Name("numsaveas", out string new_name, out _, out _)) return;
-            AddNumero(new_name, (double)dgv_numero.Rows[index_num_edit].Cells["duration"].Value,
-                (string)dgv_numero.Rows[index_num_edit].Cells["aud_file"].Value, true);
+            AddNumero(new_name, "");
         }
 
-        // Le numéro est ajouté sans fichier : SaveNumero_donotuse lui donne son fichier et la copie
-        // de son audio. Une copie garde les lumières du numéro en cours.
-        private void AddNumero(string new_name, double duree, string audio, bool save_as)
+        // Sans fichier audio, c'est une copie du numéro en cours, avec ses lumières. Le numéro est
+        // ajouté sans fichier : SaveNumero_donotuse lui donne son fichier et la copie de son audio.
+        private void AddNumero(string new_name, string audio)
         {
+            bool save_as = audio == "";
+            double duree;
+            if (save_as)
+            {
+                duree = (double)dgv_numero.Rows[index_num_edit].Cells["duration"].Value;
+                audio = (string)dgv_numero.Rows[index_num_edit].Cells["aud_file"].Value;
+            }
+            else
+            {
+                player.URL = audio;
+                duree = player.currentMedia.duration;
+            }
+
             disable_check_numsave = true;
             DataGridViewRow row = new DataGridViewRow();
             row.CreateCells(dgv_numero, new_name, duree, audio, "", "");
@@ -614,7 +634,8 @@ namespace Regie_Synchro2
 
         private void btn_Retarde_Lum_Click(object sender, EventArgs e)
         {
-            if (AppSets.ModeLum == 0)
+            // Sans retard en cours, le bouton en arme un ; sinon il le libère
+            if (AppSets.LumRetard == 0)
             {
                 AppSets.LumRetard = 1;
                 tmr_ClignoAttente.Enabled = true;

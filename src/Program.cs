@@ -216,12 +216,12 @@ namespace Regie_Synchro2
             serial.DataBits = 8;
             serial.StopBits = StopBits.One;
             serial.Parity = Parity.None;
-            serial.PortName = port_name;
             try
             {
               serial.Close();
             }
             catch { };
+            serial.PortName = port_name; // un port encore ouvert refuse un autre nom
             try
             {
               serial.Open();

@@ -25,8 +25,8 @@ parser = argparse.ArgumentParser(description=__doc__.splitlines()[0])
 parser.add_argument("--link", default="/dev/ttyUSB7", help="name under which the port is listed")
 parser.add_argument("--serial", default="S0001234", help="serial number answered to S")
 parser.add_argument("--mode", choices=["A", "B"], default="B", help="firmware mode")
-parser.add_argument("--silent-after", type=float, default=None, metavar="SECONDS",
-                    help="stop answering after that many seconds")
+parser.add_argument("--silent-file", default=None, metavar="PATH",
+                    help="answer nothing while this file exists")
 args = parser.parse_args()
 
 signal.signal(signal.SIGTERM, lambda *_: sys.exit(0))
@@ -35,7 +35,6 @@ tty.setraw(slave)  # the slave stays open here, so the master never reads EIO be
 if os.path.lexists(args.link):
     os.remove(args.link)
 os.symlink(os.ttyname(slave), args.link)
-started = time.monotonic()
 
 
 def log(text):
@@ -65,7 +64,7 @@ try:
         while b"\r" in buffer:
             line, buffer = buffer.split(b"\r", 1)
             command = line.decode("ascii", "replace")
-            silent = args.silent_after is not None and time.monotonic() - started > args.silent_after
+            silent = args.silent_file is not None and os.path.exists(args.silent_file)
             log(command + (" (silent)" if silent else ""))
             answer = reply(command)
             if answer is not None and not silent:
