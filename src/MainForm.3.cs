@@ -322,7 +322,8 @@ namespace Regie_Synchro2
             }
 
             // Any backward move raises scroll_rev, which tmr_Lumiere uses to step the cues back.
-            if (e.NewValue < e.OldValue)
+            // The bar still holds the old value here (Mono gives no OldValue).
+            if (e.NewValue < scroll_play.Value)
             {
                 scroll_rev = true;
             }

@@ -797,9 +797,9 @@ namespace Regie_Synchro2
             this.pan_Infos.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
             this.pan_Infos.Controls.Add(this.tx_Infos);
             this.pan_Infos.Controls.Add(this.btn_Update);
-            this.pan_Infos.Location = new System.Drawing.Point(678, 580);
+            this.pan_Infos.Location = new System.Drawing.Point(558, 576);
             this.pan_Infos.Name = "pan_Infos";
-            this.pan_Infos.Size = new System.Drawing.Size(300, 56);
+            this.pan_Infos.Size = new System.Drawing.Size(420, 62);
             this.pan_Infos.Visible = false;
             // 
             // tx_Infos
@@ -809,12 +809,12 @@ namespace Regie_Synchro2
             this.tx_Infos.Name = "tx_Infos";
             this.tx_Infos.ReadOnly = true;
             this.tx_Infos.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
-            this.tx_Infos.Size = new System.Drawing.Size(210, 50);
+            this.tx_Infos.Size = new System.Drawing.Size(330, 56);
             // 
             // btn_Update
             // 
             this.btn_Update.Enabled = false;
-            this.btn_Update.Location = new System.Drawing.Point(218, 14);
+            this.btn_Update.Location = new System.Drawing.Point(338, 16);
             this.btn_Update.Name = "btn_Update";
             this.btn_Update.Size = new System.Drawing.Size(76, 26);
             this.btn_Update.Text = "Installer";

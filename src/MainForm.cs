@@ -306,6 +306,7 @@ namespace Regie_Synchro2
 
         private void MenuNumeroNew_Click(object sender, EventArgs e)
         {
+            CheckNumSave();
             if (!MakeRS2Name("numnew", out string new_name, out _, out _)) return;
             using (OpenFileDialog ofd = new OpenFileDialog())
             {
@@ -317,6 +318,7 @@ namespace Regie_Synchro2
         private void MenuNumeroSaveAs_Click(object sender, EventArgs e)
         {
             if (index_num_edit == -1) return;
+            CheckNumSave();
             if (!MakeRS2Name("numsaveas", out string new_name, out _, out _)) return;
             AddNumero(new_name, "");
         }

@@ -212,16 +212,17 @@ namespace Regie_Synchro2
           foreach (string port_name in ports_names)
           {
             //On assigne un port temporaire a la serie
-            serial.BaudRate = 115200;
-            serial.DataBits = 8;
-            serial.StopBits = StopBits.One;
-            serial.Parity = Parity.None;
+            // (fermée d'abord : un port encore ouvert, ou perdu, refuse ces réglages)
             try
             {
               serial.Close();
             }
             catch { };
-            serial.PortName = port_name; // un port encore ouvert refuse un autre nom
+            serial.BaudRate = 115200;
+            serial.DataBits = 8;
+            serial.StopBits = StopBits.One;
+            serial.Parity = Parity.None;
+            serial.PortName = port_name;
             try
             {
               serial.Open();

@@ -48,10 +48,7 @@ namespace Tests
         File.WriteAllText(Path.Combine(Work, "download", "noautoupdate.txt"), "");
         if (Environment.GetEnvironmentVariable("NTP_SERVER") == null) Environment.SetEnvironmentVariable("NTP_SERVER", "127.0.0.1:" + FreePort());
         AppDomain.CurrentDomain.ProcessExit += (s, e) => servers.ForEach(p => { try { p.Kill(); } catch { } });
-        Process device = Server("python3", "-u", Path.Combine(Root, "stubs", "device.py"), "--link", DeviceLink, "--serial", "S0004242", "--silent-file", Silent);
-        device.OutputDataReceived += (s, e) => { if (e.Data != null) DeviceLines.Enqueue(new KeyValuePair<DateTime, string>(DateTime.Now, e.Data)); };
-        device.BeginOutputReadLine();
-        Assert.True(WaitFor(() => File.Exists(DeviceLink), 5000));
+        StartDevice();
 
         ui = new Thread(() =>
         {
@@ -74,10 +71,27 @@ namespace Tests
           form = new MainForm();
           form.tmr_Start.Enabled = false;
           form.tmr_Alive.Enabled = true;
+          form.timing_audio = 10; // what the start routine loads by default
           MainForm.AppSets.RsFolder = Work;
           form.Show();
         });
       }
+    }
+
+    public static Process Device;
+
+    internal static SerialInterface.InterfaceUsbInfos Interface()
+    {
+      SerialInterface usb = Field<SerialInterface>("Interface_Usb");
+      return Get(() => usb.interface_infos);
+    }
+
+    public static void StartDevice()
+    {
+      Device = Server("python3", "-u", Path.Combine(Root, "stubs", "device.py"), "--link", DeviceLink, "--serial", "S0004242", "--silent-file", Silent);
+      Device.OutputDataReceived += (s, e) => { if (e.Data != null) DeviceLines.Enqueue(new KeyValuePair<DateTime, string>(DateTime.Now, e.Data)); };
+      Device.BeginOutputReadLine();
+      Assert.True(WaitFor(() => File.Exists(DeviceLink), 5000));
     }
 
     // Runs on the UI thread and waits for the result; an exception there fails the test.

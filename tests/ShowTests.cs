@@ -13,6 +13,7 @@ namespace Tests
     private static DateTime Play(string show, bool chain, double timeout = 10, Action prepare = null)
     {
       Assert.True(Rig.UiWaitFor(() => Rig.Form.player_spec_status == 0, 15000));
+      Assert.True(Rig.WaitFor(() => Rig.Interface().status != SerialInterface.status_notfound, 10000));
       Rig.SetMode(Constants.mode_show);
       Rig.Calm("OpenRegie", show);
       Rig.Run(() =>
@@ -111,6 +112,25 @@ namespace Tests
       Assert.InRange(At(start, "061"), 0.1, 1.2);
       Assert.InRange(At(start, "062"), 1.6, 3.5);
       WaitForTheEnd();
+    }
+
+    [Fact]
+    public void SeekingBack_ResendsTheCueInForce_UnlessTheScrollIsLocked()
+    {
+      string show = Rig.Show("Gala", Rig.Act("Un", 3, (0.3, "081", false, false), (1.0, "082", false, false), (2.8, "083", false, false)));
+      DateTime start = Play(show, true, prepare: () => Rig.SetField("AudioScroll", CheckState.Checked));
+      Assert.True(Rig.WaitFor(() => Sent(start).Contains("082"), 3000));
+      Rig.Call("ScrollPlayScroll", null, new ScrollEventArgs(ScrollEventType.SmallDecrement, 0));
+      Assert.True(Rig.Get(() => MainForm.player.controls.currentPosition) > 0.5);
+
+      Rig.SetField("AudioScroll", CheckState.Unchecked);
+      Assert.True(Rig.UiWaitFor(() => Rig.Form.scroll_play.Value >= 1, 1000));
+      Rig.Call("ScrollPlayScroll", null, new ScrollEventArgs(ScrollEventType.SmallDecrement, 0));
+      Rig.Call("ScrollPlayScroll", null, new ScrollEventArgs(ScrollEventType.EndScroll, 0));
+      Assert.True(Rig.WaitFor(() => Sent(start).Length >= 3, 1000));
+      Assert.Equal(new[] { "081", "082", "081" }, Sent(start).Take(3));
+      WaitForTheEnd();
+      Rig.SetField("AudioScroll", CheckState.Checked);
     }
 
     [Fact]

@@ -12,14 +12,12 @@ namespace Tests
 {
   public class StandInTests
   {
-    private static SerialInterface.InterfaceUsbInfos Infos() =>
-      Rig.Get(() => Rig.Field<SerialInterface>("Interface_Usb").interface_infos);
 
     [Fact]
     public void Interface_IsFound_AndEchoesATrigger()
     {
-      Assert.True(Rig.WaitFor(() => Infos().status != SerialInterface.status_notfound, 10000));
-      SerialInterface.InterfaceUsbInfos infos = Infos();
+      Assert.True(Rig.WaitFor(() => Rig.Interface().status != SerialInterface.status_notfound, 10000));
+      SerialInterface.InterfaceUsbInfos infos = Rig.Interface();
       Assert.Equal((Rig.DeviceLink, "S0004242", 1), (infos.port_name, infos.port_sn, infos.firmware_mode));
 
       DataGridView cues = Rig.Form.dgv_lumiere;
@@ -38,18 +36,24 @@ namespace Tests
     [Fact]
     public void Interface_LostWhenItStopsAnswering_FoundAgainAfter()
     {
-      Assert.True(Rig.WaitFor(() => Infos().status != SerialInterface.status_notfound, 10000));
+      Assert.True(Rig.WaitFor(() => Rig.Interface().status != SerialInterface.status_notfound, 10000));
       File.WriteAllText(Rig.Silent, "");
       try
       {
-        Assert.True(Rig.WaitFor(() => Infos().status == SerialInterface.status_notfound, 10000));
+        Assert.True(Rig.WaitFor(() => Rig.Interface().status == SerialInterface.status_notfound, 10000));
         Assert.True(Rig.UiWaitFor(() => Rig.Field<Label>("lab_if_02").Text == "Déconnecté", 3000));
       }
       finally
       {
         File.Delete(Rig.Silent);
       }
-      Assert.True(Rig.WaitFor(() => Infos().status != SerialInterface.status_notfound, 10000));
+      Assert.True(Rig.WaitFor(() => Rig.Interface().status != SerialInterface.status_notfound, 10000));
+
+      // unplugged, then plugged again
+      Rig.Stop(Rig.Device);
+      Assert.True(Rig.WaitFor(() => Rig.Interface().status == SerialInterface.status_notfound, 10000));
+      Rig.StartDevice();
+      Assert.True(Rig.WaitFor(() => Rig.Interface().status != SerialInterface.status_notfound, 10000));
     }
 
     [Fact]

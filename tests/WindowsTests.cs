@@ -80,11 +80,18 @@ namespace Tests
         MainForm.forms_rem.chrono_height = 160;
       });
       FormBigChrono chrono = Rig.Get(() => new FormBigChrono(700, 20));
-      Rig.Run(() => chrono.Show());
-      Label position = Rig.Field<Label>("lab_position", chrono), remaining = Rig.Field<Label>("lab_restant", chrono);
-      Assert.True(Rig.UiWaitFor(() => position.Text == "00:42.5" && remaining.Text == "01:10", 2000));
-      Assert.Equal(new System.Drawing.Rectangle(120, 130, 310, 160), Rig.Get(() => chrono.Bounds));
-      Rig.Run(() => { chrono.Dispose(); Rig.Form.tmr_Cpt.Enabled = true; });
+      try
+      {
+        Rig.Run(() => chrono.Show());
+        Label position = Rig.Field<Label>("lab_position", chrono), remaining = Rig.Field<Label>("lab_restant", chrono);
+        // what the act counters show, even if a player event of an earlier test wrote them since
+        Assert.True(Rig.UiWaitFor(() => position.Text != "" && position.Text == MainForm.tx_cpt[1, 1].Text && remaining.Text == MainForm.tx_cpt[1, 2].Text, 2000));
+        Assert.Equal(new System.Drawing.Rectangle(120, 130, 310, 160), Rig.Get(() => chrono.Bounds));
+      }
+      finally
+      {
+        Rig.Run(() => { chrono.Dispose(); Rig.Form.tmr_Cpt.Enabled = true; });
+      }
     }
   }
 }
