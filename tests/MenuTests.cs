@@ -75,6 +75,35 @@ namespace Tests
     }
 
     [Fact]
+    public void Acts_CutPaste_AndDragToReorder()
+    {
+      Rig.SetMode(Constants.mode_edit);
+      string[] acts = { Rig.Act("A", 1), Rig.Act("B", 1), Rig.Act("C", 1) };
+      DataGridView grid = Rig.Get(() => MainForm.dgv_numero);
+      Func<string> order = () => Rig.Get(() => string.Concat(grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["name"].Value)));
+      Rig.Run(() =>
+      {
+        Rig.Calm("ClearRegie");
+        foreach (string act in acts) Rig.Call("ReadNumero", act);
+        grid.CurrentCell = grid.Rows[2].Cells["name"];
+      });
+      Rig.Calm("coupertoolStripMenuItem1_Click", null, EventArgs.Empty);
+      Assert.Equal("AB", order());
+      Rig.Run(() => grid.CurrentCell = grid.Rows[0].Cells["name"]);
+      Rig.Calm("collertoolStripMenuItem1_Click", null, EventArgs.Empty);
+      Assert.Equal("CAB", order());
+
+      // drag the last act onto the first, the Alt key held as the drop asks
+      System.Drawing.Rectangle last = Rig.Get(() => grid.GetCellDisplayRectangle(0, 2, false)), first = Rig.Get(() => grid.GetCellDisplayRectangle(0, 0, false));
+      Rig.Call("dgv_numero_MouseDown", null, new MouseEventArgs(MouseButtons.Left, 1, last.X + 5, last.Y + 5, 0));
+      System.Drawing.Point drop = Rig.Get(() => grid.PointToScreen(new System.Drawing.Point(first.X + 5, first.Y + 5)));
+      DragEventArgs e = new DragEventArgs(new DataObject(Rig.Get(() => grid.Rows[2])), 32, drop.X, drop.Y, DragDropEffects.Move, DragDropEffects.None);
+      Rig.Call("dgv_numero_DragOver", null, e);
+      Rig.Calm("dgv_numero_DragDrop", null, e);
+      Assert.Equal("BCA", order());
+    }
+
+    [Fact]
     public void Mode_EditionThenSpectacle_WithoutPassword()
     {
       Rig.Run(() => Rig.SetReg("password", ""));
