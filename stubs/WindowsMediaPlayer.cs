@@ -21,7 +21,6 @@ namespace WMPLib
 
     private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 10 };
     private readonly Queue<WMPPlayState> events = new Queue<WMPPlayState>();
-    private string url = "";
 
     public WindowsMediaPlayer()
     {
@@ -43,10 +42,8 @@ namespace WMPLib
 
     public string URL
     {
-      get { return url; }
       set
       {
-        url = value;
         currentMedia = new PlayerMedia { duration = WavDuration(value) };
         controls.Halt();
         playState = WMPPlayState.wmppsReady;
