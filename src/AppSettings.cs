@@ -68,8 +68,8 @@ namespace Regie_Synchro2
                 " - Il a été déplacé ou effacé" + Environment.NewLine +
                 "Solutions :" + Environment.NewLine +
                 "1. Rétablissez le dossier et/ou le réseau et choisissez Recommencer." + Environment.NewLine +
-                "2. Choisissez Continuer pour définir le nouvel emplacement (vide si l'ancien a été effacé)." + Environment.NewLine +
-                "3. Choissez Annuler pour fermer l'application",
+                "2. Choisissez Ignorer pour définir le nouvel emplacement (vide si l'ancien a été effacé)." + Environment.NewLine +
+                "3. Choissez Abandonner pour fermer l'application",
                 "Dossier introuvable.", MessageBoxButtons.AbortRetryIgnore
                 );
           switch (dr)

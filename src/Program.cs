@@ -240,6 +240,7 @@ namespace Regie_Synchro2
                                 }
                                 else
                                 {
+                                  interface_infos.firmware_mode = 0;
                                   str = interface_infos.port_sn + " Mode A utilisé";
                                 }
                                 MainForm.AppSets.WriteLog(str);

@@ -61,7 +61,8 @@ namespace Tests
       Assert.Equal(Path.GetFileNameWithoutExtension(file) + ".wav", audio);
       Assert.Equal(File.ReadAllBytes(wav), File.ReadAllBytes(Path.Combine(Rig.Work, audio)));
       Assert.Equal(new[] { "Ouverture", audio, Rig.Bits(2.5), "Ouverture;0;000;0;0;" }, Lines(file));
-      Assert.Equal(Constants.save_state_requested, Rig.Get(() => MainForm.AppSets.SaveRegieState));
+      // requested, or already pending if the program's save timer has ticked since
+      Assert.Contains(Rig.Get(() => MainForm.AppSets.SaveRegieState), new[] { Constants.save_state_requested, Constants.save_state_pending });
 
       Rig.Run(() => Rig.Form.dgv_lumiere.Rows.Add("Face", false, "00:01.000", false, "012", 1.0, row.Cells["unitag"].Value));
       Rig.Call("SaveNumero");

@@ -86,9 +86,9 @@ namespace Tests
       return Get(() => usb.interface_infos);
     }
 
-    public static void StartDevice()
+    public static void StartDevice(string mode = "B")
     {
-      Device = Server("python3", "-u", Path.Combine(Root, "stubs", "device.py"), "--link", DeviceLink, "--serial", "S0004242", "--silent-file", Silent);
+      Device = Server("python3", "-u", Path.Combine(Root, "stubs", "device.py"), "--link", DeviceLink, "--mode", mode, "--serial", "S0004242", "--silent-file", Silent);
       Device.OutputDataReceived += (s, e) => { if (e.Data != null) DeviceLines.Enqueue(new KeyValuePair<DateTime, string>(DateTime.Now, e.Data)); };
       Device.BeginOutputReadLine();
       Assert.True(WaitFor(() => File.Exists(DeviceLink), 5000));

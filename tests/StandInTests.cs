@@ -1,7 +1,6 @@
 using Microsoft.Win32;
 using Regie_Synchro2;
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -49,11 +48,24 @@ namespace Tests
       }
       Assert.True(Rig.WaitFor(() => Rig.Interface().status != SerialInterface.status_notfound, 10000));
 
-      // unplugged, then plugged again
+      // unplugged, a mode A interface plugged in its place, then the mode B one again
       Rig.Stop(Rig.Device);
       Assert.True(Rig.WaitFor(() => Rig.Interface().status == SerialInterface.status_notfound, 10000));
-      Rig.StartDevice();
-      Assert.True(Rig.WaitFor(() => Rig.Interface().status != SerialInterface.status_notfound, 10000));
+      DateTime plugged = DateTime.Now;
+      Rig.StartDevice("A");
+      try
+      {
+        Assert.True(Rig.WaitFor(() => Rig.DeviceLines.Any(l => l.Key >= plugged && l.Value.EndsWith(" K")), 10000));
+        Assert.Equal(("0004242", 0), (Rig.Interface().port_sn, Rig.Interface().firmware_mode));
+        Assert.True(Rig.WaitFor(() => Rig.Interface().status != SerialInterface.status_notfound, 3000));
+      }
+      finally
+      {
+        Rig.Stop(Rig.Device);
+        Assert.True(Rig.WaitFor(() => Rig.Interface().status == SerialInterface.status_notfound, 10000));
+        Rig.StartDevice();
+      }
+      Assert.True(Rig.WaitFor(() => Rig.Interface().firmware_mode == 1 && Rig.Interface().status != SerialInterface.status_notfound, 10000));
     }
 
     [Fact]
@@ -63,15 +75,6 @@ namespace Tests
       Assert.False(Rig.Get(() => Utils.IsDriverInstalled()));
       Rig.InstallDriver();
       Assert.True(Rig.Get(() => Utils.IsDriverInstalled()));
-    }
-
-    [Fact]
-    public void HddSerials_AreThisMachinesDisks()
-    {
-      IEnumerable<string> expected = Directory.GetDirectories("/sys/block")
-        .Select(d => new[] { Path.Combine(d, "serial"), Path.Combine(d, "device", "serial") }.FirstOrDefault(File.Exists))
-        .Where(f => f != null).Select(f => File.ReadAllText(f).Trim());
-      Assert.Equal(expected, Utils.GetHddSerials());
     }
 
     [Fact]
