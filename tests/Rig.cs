@@ -68,8 +68,7 @@ namespace Tests
           SetReg("password", "");
           SetReg("smtp_host", "127.0.0.1");
           SetReg("smtp_port", FreePort());
-          form = new MainForm();
-          form.tmr_Start.Enabled = false;
+          form = new HeldMainForm();
           form.tmr_Alive.Enabled = true;
           form.timing_audio = 10; // what the start routine loads by default
           MainForm.AppSets.RsFolder = Work;
@@ -135,7 +134,7 @@ namespace Tests
 
     public static object CallOn(object target, string method, params object[] args)
     {
-      MethodInfo info = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+      MethodInfo info = (target is MainForm ? typeof(MainForm) : target.GetType()).GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
         .First(m => m.Name == method && m.GetParameters().Length == args.Length);
       return Get(() => info.Invoke(info.IsStatic ? null : target, args));
     }
@@ -143,7 +142,7 @@ namespace Tests
     public static T Field<T>(string name, object target = null)
     {
       target = target ?? Form;
-      FieldInfo info = target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+      FieldInfo info = (target is MainForm ? typeof(MainForm) : target.GetType()).GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
       return Get(() => (T)info.GetValue(info.IsStatic ? null : target));
     }
 
@@ -272,6 +271,18 @@ namespace Tests
     {
       Run(() => MainForm.AppSets.ModeEnCours = mode);
       Calm("SetMode");
+    }
+  }
+
+  // The main window without its start routine: the start timer is stopped as soon as the
+  // designer code has set it up, before the constructor pumps messages (InitRegie), where it
+  // could tick and open the start dialogs.
+  internal class HeldMainForm : MainForm
+  {
+    protected override void OnControlAdded(ControlEventArgs e)
+    {
+      if (tmr_Start != null) tmr_Start.Enabled = false;
+      base.OnControlAdded(e);
     }
   }
 }
