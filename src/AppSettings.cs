@@ -81,6 +81,9 @@ namespace Regie_Synchro2
               SetRSFolder();
               if (RsFolder == "") Application.Exit();
               break;
+            case DialogResult.Retry:
+              GetRSFolder();
+              break;
           }
         }
       }
@@ -91,6 +94,7 @@ namespace Regie_Synchro2
       FolderBrowserDialog fbd = new FolderBrowserDialog();
       RegistryKey rk = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Welritra\\RS2");
       string tmp = (string)rk.GetValue("rs_folder", "");
+      rk.Close();
       if (Directory.Exists(tmp))
       {
         fbd.SelectedPath = tmp;
@@ -105,7 +109,6 @@ namespace Regie_Synchro2
         tmp = string.Concat(
             fbd.SelectedPath
             );
-        // Mono : la clé ouverte avant le dialogue est invalidée quand une autre est fermée
         rk = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Welritra\\RS2");
         rk.SetValue("rs_folder", tmp);
         rk.Close();
@@ -115,6 +118,7 @@ namespace Regie_Synchro2
         }
         RsFolder = tmp;
       }
+      fbd.Dispose();
     }
 
     public void WriteLog(string texte)

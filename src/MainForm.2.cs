@@ -143,6 +143,7 @@ namespace Regie_Synchro2
             RegistryKey pLogicielKey = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Welritra\RS2");
             // Defaults to 1, which is CheckState.Checked, when nothing was stored yet.
             AudioScroll = (CheckState)pLogicielKey.GetValue("audioscroll", 1);
+            pLogicielKey.Close();
             MenuReglageScrollAudio.CheckState = AudioScroll;
         }
 
@@ -151,6 +152,7 @@ namespace Regie_Synchro2
             RegistryKey pLogicielKey = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Welritra\RS2");
             AudioScroll = MenuReglageScrollAudio.CheckState;
             pLogicielKey.SetValue("audioscroll", (int)AudioScroll);
+            pLogicielKey.Close();
         }
 
         /// <summary>
@@ -283,6 +285,7 @@ namespace Regie_Synchro2
                 MessageBox.Show(this,
                     "Le fichier " + Path.Combine(AppSets.RsFolder, filename) + " est corrompu",
                     "Erreur", MessageBoxButtons.OK, MessageBoxIcon.None);
+                F.Close();
                 return -1;
             }
             if (!File.Exists(Path.Combine(AppSets.RsFolder, audio_num)))
@@ -290,6 +293,7 @@ namespace Regie_Synchro2
                 MessageBox.Show(this,
                     "Le fichier " + Path.Combine(AppSets.RsFolder, audio_num) + " est introuvable",
                     "Erreur", MessageBoxButtons.OK, MessageBoxIcon.None);
+                F.Close();
                 return -1;
             }
 
@@ -299,6 +303,7 @@ namespace Regie_Synchro2
                 MessageBox.Show(this,
                     "Le fichier " + Path.Combine(AppSets.RsFolder, filename) + " est corrompu",
                     "Erreur", MessageBoxButtons.OK, MessageBoxIcon.None);
+                F.Close();
                 return -1;
             }
 
@@ -538,7 +543,8 @@ namespace Regie_Synchro2
             try
             {
                 string fullpathname = Path.Combine(AppSets.RsFolder, (string)dgv_numero.Rows[index_num_edit].Cells["num_file"].Value!);
-                StreamWriter F = new StreamWriter(fullpathname);
+                // The lines are gathered first and the file written once they all are.
+                StringWriter F = new StringWriter();
                 //ecriture du nom du numéro
                 F.WriteLine(dgv_numero.Rows[index_num_edit].Cells["name"].Value!.ToString());
                 //ecriture du nom du fichier audio
@@ -564,7 +570,7 @@ namespace Regie_Synchro2
                     txt = dgv_lumiere.Rows[i].Cells["lum_comm"].Value!.ToString() + ";";
                     bo = "0";
                     // The casts need the blackout, trigger, time and wait cells filled in every
-                    // row, or the save stops at the catch with the file partly written.
+                    // row, or the save stops at the catch and the act file keeps what it held.
                     if ((bool)dgv_lumiere.Rows[i].Cells["is_bo"].Value!)
                         bo = "1";
 
@@ -580,6 +586,7 @@ namespace Regie_Synchro2
                     i++;
                 }
 
+                File.WriteAllText(fullpathname, F.ToString());
                 F.Close();
                 // The act is marked as saved only when the whole write succeeded.
                 AppSets.ClearSaveNum();
@@ -628,7 +635,7 @@ namespace Regie_Synchro2
                     file = (string)dgv_numero.Rows[index_num_edit].Cells["num_file"].Value!;
                 }
 
-                StreamWriter F = new StreamWriter(Path.Combine(AppSets.RsFolder, file));
+                StringWriter F = new StringWriter();
                 //ecriture du nom du numéro
                 F.WriteLine(dgv_numero.Rows[index_num_edit].Cells["name"].Value!.ToString());
                 //ecriture du nom du fichier audio
@@ -671,6 +678,7 @@ namespace Regie_Synchro2
                     i++;
                 }
 
+                File.WriteAllText(Path.Combine(AppSets.RsFolder, file), F.ToString());
                 F.Close();
                 // The grid is reloaded from the file just written, so it shows exactly what was
                 // saved, without skipped rows.
@@ -680,7 +688,9 @@ namespace Regie_Synchro2
             }
             catch (Exception ex)
             {
+                UseWaitCursor = false;
                 MessageBox.Show(ex.Message);
+                return;
             }
 
             AppSets.ClearSaveNum();

@@ -900,10 +900,12 @@ namespace Regie_Synchro2
                     // NTP steps below are skipped for this run.
                     if (drslt == DialogResult.Cancel)
                     {
+                        rkey.Close();
                         return;
                     }
                     else
                     {
+                        rkey.Close();
                         rkey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Welritra\RS2");
                         rkey.SetValue("password", FrmMot.password);
                         rkey.Close();

@@ -1048,6 +1048,7 @@ namespace Regie_Synchro2
                         if(file!=file_to_exclude)
                         {
                             dr=MessageBox.Show(this, "Ce nom est déjà utilisé.", "Doublon détecté", MessageBoxButtons.RetryCancel);
+                            sr.Close();
                             break;
                         }
 

@@ -182,7 +182,7 @@ namespace Regie_Synchro2
                     }
                     cnt++;
                   }
-                  break;
+                  if (cnt < bd2.Length) break; // the reply is whole once its line feed is in
                 }
               }
             }
@@ -357,13 +357,15 @@ namespace Regie_Synchro2
 								MainForm.AppSets.UpdateFileName = update_file;
 								if (!File.Exists(MainForm.AppSets.UpdateFileName))
 								{
-									using (var s = client.GetStreamAsync(MainForm.AppSets.UpdateBaseUrl + tmp_programs.First().Filename))
+									// written under a temporary name, so an interrupted download leaves no file that looks ready
+									using (var s = client.GetStreamAsync(MainForm.AppSets.UpdateBaseUrl + tmp_programs.First().Filename).Result)
 									{
-										using (var fs = new FileStream(MainForm.AppSets.UpdateFileName, FileMode.OpenOrCreate))
+										using (var fs = new FileStream(MainForm.AppSets.UpdateFileName + ".part", FileMode.Create))
 										{
-											s.Result.CopyTo(fs);
+											s.CopyTo(fs);
 										}
 									}
+									File.Move(MainForm.AppSets.UpdateFileName + ".part", MainForm.AppSets.UpdateFileName);
 								}
 								if (File.Exists(MainForm.AppSets.UpdateFileName))
 								{
@@ -417,7 +419,15 @@ namespace Regie_Synchro2
 		}
 		catch (Exception ex)
 		{
-			MainForm.AppSets.UpdateStatus = Constants.update_state_idle;
+			if (MainForm.AppSets.UpdateStatus == Constants.update_state_requ_forced)
+			{
+				MainForm.AppSets.TxInfoAdd(Environment.NewLine + "Recherche impossible : " + ex.GetBaseException().Message);
+				MainForm.AppSets.UpdateStatus = Constants.update_state_requ_finished;
+			}
+			else
+			{
+				MainForm.AppSets.UpdateStatus = Constants.update_state_idle;
+			}
 		}
 	}
 
@@ -451,10 +461,12 @@ namespace Regie_Synchro2
 		{
 			RegistryKey programsKey = key.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall");
 			string[] programNames = programsKey.GetSubKeyNames();
+			programsKey.Close();
 			foreach (string programName in programNames)
 			{
 				RegistryKey subKey = key.OpenSubKey(Path.Combine(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall", programName));
 				string displayName = (string)subKey.GetValue("DisplayName");
+				subKey.Close();
 				if (displayName != null)
 				{
 					if (displayName.StartsWith("Package de pilotes Windows - Silicon Laboratories Inc. (silabser) Ports", StringComparison.Ordinal))
@@ -471,10 +483,12 @@ namespace Regie_Synchro2
 			{
 				RegistryKey programsKey = key.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall");
 				string[] programNames = programsKey.GetSubKeyNames();
+				programsKey.Close();
 				foreach (string programName in programNames)
 				{
 					RegistryKey subKey = key.OpenSubKey(Path.Combine(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall", programName));
 					string displayName = (string)subKey.GetValue("DisplayName");
+					subKey.Close();
 					if (displayName != null)
 					{
 						if (displayName.StartsWith("Package de pilotes Windows - Silicon Laboratories Inc. (silabser) Ports", StringComparison.Ordinal))

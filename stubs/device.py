@@ -8,7 +8,8 @@ the interface's protocol and prints each command it receives with its time:
   D000,000;   -> 000 (keep-alive, mode B)
   K           -> OK  (keep-alive, mode A)
   D<t>,<p>;   -> <t> (trigger, echoed in mode B)
-Each command ends with CR, each reply with CR LF. Mono's SerialPort needs stubs/modemlines.so
+Each command ends with CR, each reply with CR LF (sent in two pieces, 20 ms apart, while the
+--split-file exists, as a USB link may deliver it). Mono's SerialPort needs stubs/modemlines.so
 (LD_PRELOAD) in the program to open a pseudo-terminal.
 """
 import argparse
@@ -27,6 +28,8 @@ parser.add_argument("--serial", default="S0001234", help="serial number answered
 parser.add_argument("--mode", choices=["A", "B"], default="B", help="firmware mode")
 parser.add_argument("--silent-file", default=None, metavar="PATH",
                     help="answer nothing while this file exists")
+parser.add_argument("--split-file", default=None, metavar="PATH",
+                    help="send each reply in two pieces while this file exists")
 args = parser.parse_args()
 
 signal.signal(signal.SIGTERM, lambda *_: sys.exit(0))
@@ -68,7 +71,12 @@ try:
             log(command + (" (silent)" if silent else ""))
             answer = reply(command)
             if answer is not None and not silent:
-                os.write(master, answer.encode("ascii") + b"\r\n")
+                data = answer.encode("ascii") + b"\r\n"
+                if args.split_file is not None and os.path.exists(args.split_file):
+                    os.write(master, data[:1])
+                    time.sleep(0.02)
+                    data = data[1:]
+                os.write(master, data)
 except KeyboardInterrupt:
     pass
 finally:

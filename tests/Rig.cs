@@ -27,6 +27,7 @@ namespace Tests
     public static readonly string Work = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "spectacle-" + Guid.NewGuid().ToString("N"))).FullName;
     public static readonly string DeviceLink = "/dev/ttyUSB" + new Random().Next(40, 99);
     public static readonly string Silent = Path.Combine(Work, "silent");
+    public static readonly string Split = Path.Combine(Work, "split");
     public static readonly ConcurrentQueue<KeyValuePair<DateTime, string>> DeviceLines = new ConcurrentQueue<KeyValuePair<DateTime, string>>();
     private static MainForm form;
     private static readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
@@ -87,7 +88,7 @@ namespace Tests
 
     public static void StartDevice(string mode = "B")
     {
-      Device = Server("python3", "-u", Path.Combine(Root, "stubs", "device.py"), "--link", DeviceLink, "--mode", mode, "--serial", "S0004242", "--silent-file", Silent);
+      Device = Server("python3", "-u", Path.Combine(Root, "stubs", "device.py"), "--link", DeviceLink, "--mode", mode, "--serial", "S0004242", "--silent-file", Silent, "--split-file", Split);
       Device.OutputDataReceived += (s, e) => { if (e.Data != null) DeviceLines.Enqueue(new KeyValuePair<DateTime, string>(DateTime.Now, e.Data)); };
       Device.BeginOutputReadLine();
       Assert.True(WaitFor(() => File.Exists(DeviceLink), 5000));
@@ -128,6 +129,16 @@ namespace Tests
     }
 
     public static bool UiWaitFor(Func<bool> condition, int timeout_ms) => WaitFor(() => Get(condition), timeout_ms);
+
+    // Answers the message box shown by a call running on the UI thread (Mono's is a form).
+    public static void Answer(DialogResult result)
+    {
+      Func<Form> box = () => { try { return Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm"); } catch (InvalidOperationException) { return null; } };
+      Assert.True(WaitFor(() => box() != null, 10000));
+      Form shown = box();
+      shown.BeginInvoke((Action)(() => shown.DialogResult = result));
+      Assert.True(WaitFor(() => box() != shown, 5000));
+    }
 
     // A private member of the main window (or of another object), read or called on the UI thread.
     public static object Call(string method, params object[] args) => CallOn(Form, method, args);

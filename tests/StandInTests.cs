@@ -44,9 +44,17 @@ namespace Tests
       }
       finally
       {
+        File.WriteAllText(Rig.Split, ""); // its replies now come in two pieces
         File.Delete(Rig.Silent);
       }
-      Assert.True(Rig.WaitFor(() => Rig.Interface().status != SerialInterface.status_notfound, 10000));
+      try
+      {
+        Assert.True(Rig.WaitFor(() => Rig.Interface().status != SerialInterface.status_notfound, 10000));
+      }
+      finally
+      {
+        File.Delete(Rig.Split);
+      }
 
       // unplugged, a mode A interface plugged in its place, then the mode B one again
       Rig.Stop(Rig.Device);

@@ -3,6 +3,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Xunit;
 
@@ -38,6 +39,23 @@ namespace Tests
       Assert.Equal(new[] { "Gardée" }, Rig.Get(() => recent.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text).ToArray()));
       Assert.True(Rig.Get(() => Rig.Form.bigChrono.Visible));
       Rig.Run(() => Rig.Form.tmr_NTP.Enabled = false);
+
+      // a working folder not found: asked again on Retry until it is back
+      string away = Path.Combine(Rig.Work, "ailleurs");
+      Rig.Run(() => Rig.SetReg("rs_folder", away));
+      try
+      {
+        Task start = Task.Run(() => Rig.Run(() => MainForm.AppSets.GetRSFolder()));
+        Rig.Answer(DialogResult.Retry);
+        Directory.CreateDirectory(away);
+        Rig.Answer(DialogResult.Retry);
+        Assert.True(start.Wait(5000));
+        Assert.Equal(away, Rig.Get(() => MainForm.AppSets.RsFolder));
+      }
+      finally
+      {
+        Rig.Run(() => { Rig.SetReg("rs_folder", Rig.Work); MainForm.AppSets.RsFolder = Rig.Work; });
+      }
     }
 
     [Fact]
@@ -100,6 +118,14 @@ namespace Tests
       Rig.Run(() => cues.Rows.Clear());
       Rig.Call("ReadLumiere", act, 0.0);
       Assert.Equal(before, rows());
+
+      // a cue without its blackout value: the save fails and leaves the act file as it was
+      string[] saved = File.ReadAllLines(Path.Combine(Rig.Work, act));
+      Rig.Run(() => cues.Rows[1].Cells["is_bo"].Value = null);
+      Task save = Task.Run(() => Rig.Call("SaveNumero"));
+      Rig.Answer(DialogResult.OK);
+      Assert.True(save.Wait(5000));
+      Assert.Equal(saved, File.ReadAllLines(Path.Combine(Rig.Work, act)));
     }
   }
 }

@@ -14,15 +14,28 @@ namespace Tests
     private readonly string download = Path.Combine(Rig.Work, "download");
     private readonly Process http;
     private readonly string line = Environment.MachineName + ";" + Utils.GetHddSerials()[0] + ";";
+    // an HTTP server whose installers stop short of the length they announce
+    private const string CutServer = "import http.server, os, sys\n" +
+      "class Cut(http.server.BaseHTTPRequestHandler):\n" +
+      "  def do_GET(self):\n" +
+      "    data = open(os.path.join(sys.argv[2], self.path.lstrip('/')), 'rb').read()\n" +
+      "    self.send_response(200)\n" +
+      "    self.send_header('Content-Length', str(len(data) + (1000 if self.path.endswith('.exe') else 0)))\n" +
+      "    self.end_headers()\n" +
+      "    self.wfile.write(data)\n" +
+      "http.server.HTTPServer(('127.0.0.1', int(sys.argv[1])), Cut).serve_forever()\n";
 
     public UpdateTests()
     {
       int port = Rig.FreePort();
       http = Rig.Server("python3", "-m", "http.server", "--bind", "127.0.0.1", port.ToString(), "--directory", www);
       Rig.Run(() => MainForm.AppSets.UpdateBaseUrl = "http://127.0.0.1:" + port + "/");
-      Assert.True(Rig.WaitFor(() => { try { new System.Net.Sockets.TcpClient("127.0.0.1", port).Close(); return true; } catch { return false; } }, 5000));
+      Listening(port);
       File.WriteAllText(Path.Combine(www, "setup_9.exe"), "installateur");
     }
+
+    private static void Listening(int port) =>
+      Assert.True(Rig.WaitFor(() => { try { new System.Net.Sockets.TcpClient("127.0.0.1", port).Close(); return true; } catch { return false; } }, 5000));
 
     public void Dispose() => Rig.Stop(http);
 
@@ -38,6 +51,24 @@ namespace Tests
     [Fact]
     public void ForcedCheck_DownloadsANewerVersion_OrSaysWhyNot()
     {
+      // an interrupted download leaves no installer, and the next check downloads it whole
+      File.Delete(Path.Combine(download, "setup_9.exe"));
+      string url = Rig.Get(() => MainForm.AppSets.UpdateBaseUrl);
+      int cut_port = Rig.FreePort();
+      Process cut = Rig.Server("python3", "-c", CutServer, cut_port.ToString(), www);
+      try
+      {
+        Listening(cut_port);
+        Rig.Run(() => MainForm.AppSets.UpdateBaseUrl = "http://127.0.0.1:" + cut_port + "/");
+        Assert.Equal(Constants.update_state_requ_finished, Check(true, line + "9.9.9.9;setup_9.exe").status);
+        Assert.False(File.Exists(Path.Combine(download, "setup_9.exe")));
+      }
+      finally
+      {
+        Rig.Stop(cut);
+        Rig.Run(() => MainForm.AppSets.UpdateBaseUrl = url);
+      }
+
       (int status, string info) = Check(true, line + "9.9.9.9;setup_9.exe");
       Assert.Equal(Constants.update_state_downloaded, status);
       Assert.EndsWith("Mise à jour prête : V9.9.9.9", info);
@@ -51,7 +82,7 @@ namespace Tests
       Assert.Equal(Constants.update_state_requ_finished, status);
       Assert.EndsWith("Aucune mise à jour disponible pour cette machine", info);
 
-      Assert.Equal(Constants.update_state_idle, Check(true, line + "9.9.9.8;../x.exe").status);
+      Assert.Equal(Constants.update_state_requ_finished, Check(true, line + "9.9.9.8;../x.exe").status);
       Assert.False(File.Exists(Path.Combine(Rig.Work, "x.exe")));
     }
 
