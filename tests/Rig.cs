@@ -130,12 +130,14 @@ namespace Tests
 
     public static bool UiWaitFor(Func<bool> condition, int timeout_ms) => WaitFor(() => Get(condition), timeout_ms);
 
-    // Answers the message box shown by a call running on the UI thread (Mono's is a form).
-    public static void Answer(DialogResult result)
+    // Answers the message box shown by a call running on the UI thread (Mono's is a form),
+    // once it is shown and what is to be done first has been done.
+    public static void Answer(DialogResult result, Action first = null)
     {
       Func<Form> box = () => { try { return Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm"); } catch (InvalidOperationException) { return null; } };
       Assert.True(WaitFor(() => box() != null, 10000));
       Form shown = box();
+      first?.Invoke();
       shown.BeginInvoke((Action)(() => shown.DialogResult = result));
       Assert.True(WaitFor(() => box() != shown, 5000));
     }

@@ -47,8 +47,7 @@ namespace Tests
       {
         Task start = Task.Run(() => Rig.Run(() => MainForm.AppSets.GetRSFolder()));
         Rig.Answer(DialogResult.Retry);
-        Directory.CreateDirectory(away);
-        Rig.Answer(DialogResult.Retry);
+        Rig.Answer(DialogResult.Retry, () => Directory.CreateDirectory(away));
         Assert.True(start.Wait(5000));
         Assert.Equal(away, Rig.Get(() => MainForm.AppSets.RsFolder));
       }
