@@ -307,7 +307,7 @@ namespace Regie_Synchro2
         private void ScrollPlayScroll(object sender, ScrollEventArgs e)
         {
             // During a show with audio scroll locked, dragging the scrollbar does not seek.
-            if (AppSets.ModeEnCours == 1 && AudioScroll == CheckState.Checked) return;
+            if (AppSets.ModeEnCours == Constants.mode_show && AudioScroll == CheckState.Checked) return;
 
             if (e.Type != ScrollEventType.EndScroll)
             {
@@ -339,7 +339,7 @@ namespace Regie_Synchro2
                 cMenu3DefSuivant.Enabled = true;
                 // The next number is chosen only when a show is running and the stop came during
                 // playback. Other stops, such as the muted preload in InitRegie, end here.
-                if (AppSets.ModeEnCours == 1 && player_spec_status == 1)
+                if (AppSets.ModeEnCours == Constants.mode_show && player_spec_status == 1)
                 {
                     // on cherche le index_next
                     for (int i = 0; i < dgv_numero.Rows.Count; i++)
@@ -467,7 +467,7 @@ namespace Regie_Synchro2
             AppSets.ModeLum = mode;
             // Mode 1 is manual and mode 0 is automatic. Other values change the mode without
             // repainting the buttons.
-            if (AppSets.ModeLum == 1)
+            if (AppSets.ModeLum == Constants.lum_manuel)
             {
                 btn_Manuel_Lum.BackColor = Color.Yellow;
                 btn_Auto_Lum.BackColor = DefaultBackColor;
@@ -475,7 +475,7 @@ namespace Regie_Synchro2
                 btn_Premier_Lum.Enabled = false;
                 btn_Retarde_Lum.Enabled = false;
             }
-            else if (AppSets.ModeLum == 0)
+            else if (AppSets.ModeLum == Constants.lum_auto)
             {
                 btn_Auto_Lum.BackColor = Color.YellowGreen;
                 btn_Manuel_Lum.BackColor = DefaultBackColor;
@@ -528,9 +528,9 @@ namespace Regie_Synchro2
             // Status 4 only acknowledges a written update. Any other click asks for the password
             // and launches the installer with elevation, then exits. A refused elevation leaves
             // the application running.
-            if(AppSets.UpdateStatus == 4) // Update écrite
+            if(AppSets.UpdateStatus == Constants.update_state_requ_finished) // Update écrite
             {
-                AppSets.UpdateStatus = 0;
+                AppSets.UpdateStatus = Constants.update_state_idle;
                 pan_Infos.Visible = false;
                 btn_Update.Text = "Installer";
             }
@@ -556,7 +556,7 @@ namespace Regie_Synchro2
         {
             // The button blinks red while a delay is armed (1) or a wait cue holds (2). Otherwise the
             // timer stops itself and clears the delay state.
-            if (AppSets.LumRetard == 1 || AppSets.LumRetard == 2)
+            if (AppSets.LumRetard == Constants.lum_retard_man_on || AppSets.LumRetard == Constants.lum_retard_prog_on)
             {
                 if (btn_Retarde_Lum.BackColor == Color.Red)
                 {
@@ -572,7 +572,7 @@ namespace Regie_Synchro2
             {
                 btn_Retarde_Lum.BackColor = DefaultBackColor;
                 btn_Retarde_Lum.UseVisualStyleBackColor = true;
-                AppSets.LumRetard = 0;
+                AppSets.LumRetard = Constants.lum_retard_off;
                 tmr_ClignoAttente.Enabled = false;
             }
         }
@@ -610,33 +610,33 @@ namespace Regie_Synchro2
         private void Tmr_AutoSave_Tick(object sender, EventArgs e)
         {
             // NUM
-            if (AppSets.SaveNumState == 1)
+            if (AppSets.SaveNumState == Constants.save_state_requested)
             {
                 lab_warn_num.BackColor = Color.Red;
                 lab_warn_num.Text = "Numéro !";
                 lab_warn_num.Visible = true;
-                AppSets.SaveNumState = 2;
+                AppSets.SaveNumState = Constants.save_state_pending;
             }
-            else if (AppSets.SaveNumState == 3)
+            else if (AppSets.SaveNumState == Constants.save_state_done)
             {
                 lab_warn_num.Visible = false;
-                AppSets.SaveNumState = 0;
+                AppSets.SaveNumState = Constants.save_state_idle;
             }
 
             // REGIE
-            if (AppSets.SaveRegieState == 1)
+            if (AppSets.SaveRegieState == Constants.save_state_requested)
             {
                 lab_warn_regie.BackColor = Color.Red;
                 lab_warn_regie.Text = "Régie !";
                 lab_warn_regie.Visible = true;
-                AppSets.SaveRegieState = 2;
+                AppSets.SaveRegieState = Constants.save_state_pending;
                 // When the régie changes, its total duration is recomputed.
                 CalcDureeRegie();
             }
-            else if (AppSets.SaveRegieState == 3)
+            else if (AppSets.SaveRegieState == Constants.save_state_done)
             {
                 lab_warn_regie.Visible = false;
-                AppSets.SaveRegieState = 0;
+                AppSets.SaveRegieState = Constants.save_state_idle;
             }
         }
 
@@ -705,7 +705,7 @@ namespace Regie_Synchro2
                 }
 
                 tx_cpt[0, 0].Text = TimDoubleToString(duree_regie, 0);
-                if (AppSets.ModeEnCours == 1)
+                if (AppSets.ModeEnCours == Constants.mode_show)
                 {
                     // Elapsed and remaining show time are meaningful only during a show.
                     tx_cpt[0, 1].Text = TimDoubleToString(duree_finished + pos, 0);
@@ -723,7 +723,7 @@ namespace Regie_Synchro2
         {
             // Status 1 means a newly seen interface: the labels are drawn once, then the status is
             // set to 2 so they are not redrawn each tick.
-            if (Interface_Usb.interface_infos.status == 0)
+            if (Interface_Usb.interface_infos.status == SerialInterface.status_notfound)
             {
                 // INTERFACE VUE DEPUIS CHGT ETAS NON
                 lab_if_02.Text = "Déconnecté";
@@ -731,7 +731,7 @@ namespace Regie_Synchro2
                 lab_if_03.Text = "Interface absente (USB)";
                 lab_if_03.Left = pan_if.Width - lab_if_03.Width;
             }
-            else if (Interface_Usb.interface_infos.status == 1)
+            else if (Interface_Usb.interface_infos.status == SerialInterface.status_found)
             {
                 lab_if_02.Text = Interface_Usb.interface_infos.port_name;
                 if(Interface_Usb.interface_infos.firmware_mode == 0)
@@ -747,7 +747,7 @@ namespace Regie_Synchro2
                 }
                 lab_if_03.Text = Interface_Usb.interface_infos.port_sn;
                 lab_if_03.Left = pan_if.Width - lab_if_03.Width;
-                Interface_Usb.interface_infos.status = 2;
+                Interface_Usb.interface_infos.status = SerialInterface.status_displayed;
             }
 
             InstanceAlive();
@@ -755,7 +755,7 @@ namespace Regie_Synchro2
             tx_Infos.Text = AppSets.TxInfo;
             // && binds tighter than ||: the menu is enabled outside show mode, or when no download
             // is in progress (1 or 3) and nothing is playing.
-            if (AppSets.ModeEnCours == 0 || (AppSets.UpdateStatus != 1 && AppSets.UpdateStatus != 3) && player_spec_status == 0)
+            if (AppSets.ModeEnCours == Constants.mode_edit || (AppSets.UpdateStatus != Constants.update_state_requested && AppSets.UpdateStatus != Constants.update_state_requ_forced) && player_spec_status == 0)
             {
                 MenuAideCheckForUpdate.Enabled = true;
             }
@@ -764,10 +764,10 @@ namespace Regie_Synchro2
                 MenuAideCheckForUpdate.Enabled = false;
             }
 
-            if (AppSets.UpdateStatus != 0 && AppSets.UpdateStatus != 1)
+            if (AppSets.UpdateStatus != Constants.update_state_idle && AppSets.UpdateStatus != Constants.update_state_requested)
             {
                 // The update panel is hidden while a show is playing.
-                if (AppSets.ModeEnCours == 0 || player_spec_status == 0)
+                if (AppSets.ModeEnCours == Constants.mode_edit || player_spec_status == 0)
                 {
                     pan_Infos.Visible = true;
                 }
@@ -776,7 +776,7 @@ namespace Regie_Synchro2
                     pan_Infos.Visible = false;
                 }
             }
-            if (AppSets.UpdateStatus == 2)
+            if (AppSets.UpdateStatus == Constants.update_state_downloaded)
             {
                 btn_Update.Enabled = true;
             }
@@ -784,7 +784,7 @@ namespace Regie_Synchro2
             {
                 btn_Update.Enabled = false;
             }
-            if (AppSets.UpdateStatus == 4) // Update écrite
+            if (AppSets.UpdateStatus == Constants.update_state_requ_finished) // Update écrite
             {
                 btn_Update.Enabled = true;
                 btn_Update.Text = "OK";
@@ -982,14 +982,14 @@ namespace Regie_Synchro2
                 // In a delayed wait (state 2), once more show time than TimeOutRetard has passed
                 // since the waiting cue's time, the state becomes 3. Cue processing then resumes
                 // and the same waiting cue fires on the next tick.
-                if (AppSets.LumRetard == 2)
+                if (AppSets.LumRetard == Constants.lum_retard_prog_on)
                 {
-                    if (ct - AppSets.TimeStartRetard > AppSets.TimeOutRetard) AppSets.LumRetard = 3;
+                    if (ct - AppSets.TimeStartRetard > AppSets.TimeOutRetard) AppSets.LumRetard = Constants.lum_retard_released;
                 }
 
                 // States 1 and 2 hold the cue list, so no cue fires while a delay is armed or
                 // pending.
-                if (AppSets.LumRetard != 2 && AppSets.LumRetard != 1)
+                if (AppSets.LumRetard != Constants.lum_retard_prog_on && AppSets.LumRetard != Constants.lum_retard_man_on)
                 {
                     if (!scroll_rev)
                     {
@@ -999,10 +999,10 @@ namespace Regie_Synchro2
                             // time as the delay start, starts the blinking and returns without
                             // moving the index, so the cue is checked again on later ticks. State
                             // 3 lets it through.
-                            if ((bool)dgv_lumiere.Rows[index_lumiere].Cells["attente"].Value && AppSets.LumRetard != 3)
+                            if ((bool)dgv_lumiere.Rows[index_lumiere].Cells["attente"].Value && AppSets.LumRetard != Constants.lum_retard_released)
                             {
                                 // on gere le retard
-                                AppSets.LumRetard = 2;
+                                AppSets.LumRetard = Constants.lum_retard_prog_on;
                                 tmr_ClignoAttente.Enabled = true;
                                 AppSets.TimeStartRetard = (double)dgv_lumiere.Rows[index_lumiere].Cells["lum_dtime"].Value;
                                 return;
@@ -1013,7 +1013,7 @@ namespace Regie_Synchro2
                                 // (ModeEnCours not 0). The index jumps to the first cue of the
                                 // number marked as next, and cue processing is frozen until
                                 // wait_for_player_stop is cleared.
-                                if ((bool)dgv_lumiere.Rows[index_lumiere].Cells["is_bo"].Value && AppSets.ModeEnCours != 0)
+                                if ((bool)dgv_lumiere.Rows[index_lumiere].Cells["is_bo"].Value && AppSets.ModeEnCours != Constants.mode_edit)
                                 {
                                     // Cas du blackout pour numero spec sur lumiere
                                     index_lumiere = GetNextIndexBlackOut();

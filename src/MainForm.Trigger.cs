@@ -22,16 +22,16 @@ namespace Regie_Synchro2
             Color color;
             color = new Color();
 
-            if (AppSets.ModeLum == 0)
+            if (AppSets.ModeLum == Constants.lum_auto)
             {
                 color = color_encours;
             }
-            else if (AppSets.ModeLum == 1)
+            else if (AppSets.ModeLum == Constants.lum_manuel)
             {
                 color = Color.LightGray;
             }
 
-            if (AppSets.ModeLum == 0)
+            if (AppSets.ModeLum == Constants.lum_auto)
             {
 
 

@@ -421,7 +421,7 @@ namespace Regie_Synchro2
 
         private void dgv_numero_Supprimer()
         {
-            if (AppSets.ModeEnCours == 1) return;
+            if (AppSets.ModeEnCours == Constants.mode_show) return;
 
             btn_Stop_Click(null, null);
 
@@ -519,7 +519,7 @@ namespace Regie_Synchro2
 
             tmr_Lumiere.Enabled = true;
 
-            if (AppSets.ModeEnCours == 1)
+            if (AppSets.ModeEnCours == Constants.mode_show)
             {
                 if (player_spec_status == 0)
                 {
@@ -558,7 +558,7 @@ namespace Regie_Synchro2
 
         private void btn_Pause_Click(object sender, EventArgs e)
         {
-            if (AppSets.ModeEnCours == 1 && player_spec_status == 1)
+            if (AppSets.ModeEnCours == Constants.mode_show && player_spec_status == 1)
             {
                 // demander confirmation
                 DialogResult d = MessageBox.Show(this, "Mettre en pause, êtes vous sûr ?", "Spectacle en cours",
@@ -572,7 +572,7 @@ namespace Regie_Synchro2
 
         private void btn_Stop_Click(object sender, EventArgs e)
         {
-            if (AppSets.ModeEnCours == 1 && player_spec_status != 0)
+            if (AppSets.ModeEnCours == Constants.mode_show && player_spec_status != 0)
             {
                 // demander confirmation
                 DialogResult d = MessageBox.Show(this, "Arrêter, êtes vous sûr ?", "Spectacle en cours",
@@ -626,25 +626,25 @@ namespace Regie_Synchro2
 
         private void btn_Manuel_Lum_Click(object sender, EventArgs e)
         {
-            SetModeLum(1);
+            SetModeLum(Constants.lum_manuel);
         }
 
         private void btn_Auto_Lum_Click(object sender, EventArgs e)
         {
-            SetModeLum(0);
+            SetModeLum(Constants.lum_auto);
         }
 
         private void btn_Retarde_Lum_Click(object sender, EventArgs e)
         {
             // Sans retard en cours, le bouton en arme un ; sinon il le libère
-            if (AppSets.LumRetard == 0)
+            if (AppSets.LumRetard == Constants.lum_retard_off)
             {
-                AppSets.LumRetard = 1;
+                AppSets.LumRetard = Constants.lum_retard_man_on;
                 tmr_ClignoAttente.Enabled = true;
             }
             else
             {
-                AppSets.LumRetard = 3;
+                AppSets.LumRetard = Constants.lum_retard_released;
             }
         }
 
@@ -681,7 +681,7 @@ namespace Regie_Synchro2
 
         private void dgv_numero_CellStateChanged(object sender, DataGridViewCellStateChangedEventArgs e)
         {
-            if (AppSets.ModeEnCours == 1)
+            if (AppSets.ModeEnCours == Constants.mode_show)
             {
                 dgv_numero.ClearSelection();
                 return;
@@ -725,25 +725,25 @@ namespace Regie_Synchro2
 
         private void dgv_numero_KeyDown(object sender, KeyEventArgs key)
         {
-            if (AppSets.ModeEnCours == 1) return;
+            if (AppSets.ModeEnCours == Constants.mode_show) return;
 
             // KeyCode plutôt que KeyValue : sous Mono, KeyValue contient aussi les modificateurs
-            if (key.KeyValue == 46)
+            if (key.KeyValue == (int)Keys.Delete)
             {
                 // suppr
                 dgv_numero_Supprimer();
             }
-            else if ((int)key.KeyCode == 88 && key.Control)
+            else if (key.KeyCode == Keys.X && key.Control)
             {
                 // ctrl X
                 coupertoolStripMenuItem1_Click(null, null);
             }
-            else if ((int)key.KeyCode == 86 && key.Control)
+            else if (key.KeyCode == Keys.V && key.Control)
             {
                 // ctrl V
                 collertoolStripMenuItem1_Click(null, null);
             }
-            else if ((int)key.KeyCode == 83 && key.Control)
+            else if (key.KeyCode == Keys.S && key.Control)
             {
                 // Sauve
                 SaveNumero();
@@ -775,11 +775,11 @@ namespace Regie_Synchro2
 
         private void dgv_numero_MouseDown(object sender, MouseEventArgs e)
         {
-            if (AppSets.ModeEnCours == 1 && e.Button == MouseButtons.Right)
+            if (AppSets.ModeEnCours == Constants.mode_show && e.Button == MouseButtons.Right)
             {
                 index_dgv_numero = dgv_numero.HitTest(e.X, e.Y).RowIndex;
             }
-            else if (AppSets.ModeEnCours == 0 && e.Button == MouseButtons.Left)
+            else if (AppSets.ModeEnCours == Constants.mode_edit && e.Button == MouseButtons.Left)
             {
                 rowIndexFromMouseDown = dgv_numero.HitTest(e.X, e.Y).RowIndex;
                 if (rowIndexFromMouseDown != -1)
@@ -828,7 +828,7 @@ namespace Regie_Synchro2
 
         private void dgv_lumiere_CellClick(object sender, DataGridViewCellEventArgs e)
         {
-            if (AppSets.ModeEnCours == 1)
+            if (AppSets.ModeEnCours == Constants.mode_show)
             {
                 dgv_lumiere.ClearSelection();
                 dgv_lumiere.CurrentCell = null;
@@ -920,13 +920,11 @@ namespace Regie_Synchro2
 
         private void dgv_lumiere_KeyDown(object sender, KeyEventArgs key)
         {
-            int n = key.KeyValue;
-
-            if (n == 46)
+            if (key.KeyValue == (int)Keys.Delete)
             {
                 dgv_lumiere_Supprimer();
             }
-            else if ((int)key.KeyCode == 83 && key.Control)
+            else if (key.KeyCode == Keys.S && key.Control)
             {
                 // Sauve
                 SaveNumero();
@@ -935,7 +933,7 @@ namespace Regie_Synchro2
 
         private void dgv_lumiere_Supprimer()
         {
-            if (AppSets.ModeEnCours == 1) return;
+            if (AppSets.ModeEnCours == Constants.mode_show) return;
 
             foreach (DataGridViewCell cc in dgv_lumiere.SelectedCells)
             {
