@@ -597,7 +597,7 @@ namespace Regie_Synchro2
             }
         }
 
-        private void SaveNumero_donotuse(bool save_as = false)
+        private void SaveNewNumero(bool save_as = false)
         {
 
             if (index_num_edit == -1)

@@ -324,7 +324,7 @@ namespace Regie_Synchro2
         }
 
         // Sans fichier audio, c'est une copie du numéro en cours, avec ses lumières. Le numéro est
-        // ajouté sans fichier : SaveNumero_donotuse lui donne son fichier et la copie de son audio.
+        // ajouté sans fichier : SaveNewNumero lui donne son fichier et la copie de son audio.
         private void AddNumero(string new_name, string audio)
         {
             bool save_as = audio == "";
@@ -349,7 +349,7 @@ namespace Regie_Synchro2
                 dgv_lumiere.Rows.Clear();
                 dgv_lumiere.Rows.Add(new_name, false, TimDoubleToString(0, 3), false, "000", 0d, "");
             }
-            SaveNumero_donotuse(save_as);
+            SaveNewNumero(save_as);
             dgv_numero.CurrentCell = dgv_numero.Rows[index_num_edit].Cells["name"];
             disable_check_numsave = false;
             AppSets.RequestSaveRegie();
