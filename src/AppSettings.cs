@@ -106,9 +106,7 @@ namespace Regie_Synchro2
       DialogResult dr = fbd.ShowDialog();
       if (dr == DialogResult.OK)
       {
-        tmp = string.Concat(
-            fbd.SelectedPath
-            );
+        tmp = fbd.SelectedPath;
         rk = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Welritra\\RS2");
         rk.SetValue("rs_folder", tmp);
         rk.Close();

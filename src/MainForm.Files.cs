@@ -735,9 +735,7 @@ namespace Regie_Synchro2
         /// </summary>
         private string MakeUnitag()
         {
-            DateTime dt = AccuTime();
-            string unitag = dt.ToString("yyyyMMddHHmmss");
-            return unitag;
+            return AccuTime().ToString("yyyyMMddHHmmss");
         }
 
         /// <summary>
@@ -762,7 +760,6 @@ namespace Regie_Synchro2
         /// </summary>
         private bool MakeRS2Name(string action, out string new_name, out string new_file_name, out string unitag, string old_name = "", string old_file = "")
         {
-            bool ok = true;
             new_file_name = "";
             unitag = MakeUnitag();
             new_name = "";
@@ -859,7 +856,7 @@ namespace Regie_Synchro2
             }
 
             new_file_name = new_file_name + "_" + unitag + "." + exten;
-            return ok;
+            return true;
         }
 
         /// <summary>

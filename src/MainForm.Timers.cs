@@ -233,8 +233,6 @@ namespace Regie_Synchro2
             // Temporisation (apparement cela retarde car les Down, Up et Click sont décalés???)
             Stopwatch stw = new Stopwatch();
             stw.Start();
-            // Pumps messages for 150 ms before touching the player, according to the existing note
-            // about delayed Down/Up/Click events.
             while (stw.ElapsedMilliseconds < 150)
             {
                 Application.DoEvents();
@@ -819,8 +817,6 @@ namespace Regie_Synchro2
             AppSets.PulseTime = (int)rkey.GetValue("timing_pulse", 100);
             AppSets.UpdateBaseUrl = (string)rkey.GetValue("update_url", AppSets.UpdateBaseUrl);
             AppSets.AddressListBaseUrl = (string)rkey.GetValue("address_list_url", AppSets.AddressListBaseUrl);
-            rkey.Close();
-            rkey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Welritra\RS2");
             timing_audio = (int)rkey.GetValue("timing_audio", 10);
             // timing_retard holds the raw bits of a double. 0, the default, means 10 s.
             long ldb = (long)rkey.GetValue("timing_retard", 0L);

@@ -19,8 +19,7 @@ namespace Regie_Synchro2
             if (index == -1) return;
             if (index >= dgv_lumiere.Rows.Count) return;
             if (dgv_lumiere.Rows[index].Cells["lum_trig"].Value == null) return;
-            Color color;
-            color = new Color();
+            Color color = new Color();
 
             if (AppSets.ModeLum == Constants.lum_auto)
             {

@@ -26,8 +26,6 @@ namespace Regie_Synchro2
         {
             if (VerifPassword())
             {
-                RegistryKey rk = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Welritra\\RS2");
-
                 double tmp = AppSets.TimeOutRetard;
 
                 string s = Interaction.InputBox("Durée maximum des retards, en secondes", "Réglage", tmp.ToString());
@@ -37,8 +35,7 @@ namespace Regie_Synchro2
                     if (tmp < 1) tmp = 1;
 
                     long lg = BitConverter.DoubleToInt64Bits(tmp);
-                    // Mono : la clé ouverte avant l'InputBox est invalidée quand une autre est fermée
-                    rk = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Welritra\\RS2");
+                    RegistryKey rk = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Welritra\\RS2");
                     rk.SetValue("timing_retard", lg, RegistryValueKind.QWord);
 
                     AppSets.TimeOutRetard = tmp;
@@ -103,7 +100,7 @@ namespace Regie_Synchro2
                     {
                         using (Task<string> task_liste = client.GetStringAsync(AppSets.AddressListBaseUrl + "autorxaz.txt"))
                         {
-                            string s1 = task_liste.Result.ToString();
+                            string s1 = task_liste.Result;
 
                             string[] adresses = s1.Split(new[] { '\r', '\n', ',', ';', ' ', '\t' },
                                 StringSplitOptions.RemoveEmptyEntries);
@@ -185,7 +182,7 @@ namespace Regie_Synchro2
             {
                 dlg.Text = "Maintenance régies";
                 dlg.cle = 3;
-                DialogResult dr = dlg.ShowDialog(this);
+                dlg.ShowDialog(this);
                 if (dlg.cle == 33)
                 {
                     ClearRegie();
@@ -200,7 +197,7 @@ namespace Regie_Synchro2
             {
                 dlg.Text = "Maintenance numéros";
                 dlg.cle = 2;
-                DialogResult dr = dlg.ShowDialog(this);
+                dlg.ShowDialog(this);
             }
         }
 
@@ -398,11 +395,9 @@ namespace Regie_Synchro2
             string path_file_numrs2 = "";
 
             // appelle MakeRS2Name en mode renommage
-            bool b2=MakeRS2Name("numrename", out short_name, out path_file_audio,
+            if (!MakeRS2Name("numrename", out short_name, out path_file_audio,
                 out path_file_numrs2, (string)dgv_numero.Rows[tmp].Cells["name"].Value,
-                (string)dgv_numero.Rows[tmp].Cells["num_file"].Value);
-
-            if (!b2) return;
+                (string)dgv_numero.Rows[tmp].Cells["num_file"].Value)) return;
 
             if (dgv_lumiere.Rows[0].Cells["lum_comm"].Value.ToString() ==
                 dgv_numero.Rows[index_num_edit].Cells["name"].Value.ToString())
@@ -768,7 +763,7 @@ namespace Regie_Synchro2
             {
                 if (dragBoxFromMouseDown != Rectangle.Empty && !dragBoxFromMouseDown.Contains(e.X, e.Y))
                 {
-                    DragDropEffects dropEffect = dgv_numero.DoDragDrop(dgv_numero.Rows[rowIndexFromMouseDown], DragDropEffects.Move);
+                    dgv_numero.DoDragDrop(dgv_numero.Rows[rowIndexFromMouseDown], DragDropEffects.Move);
                 }
             }
         }
@@ -865,8 +860,7 @@ namespace Regie_Synchro2
                         d = (double)dgv_numero.Rows[dgv_numero.SelectedCells[0].RowIndex].Cells["duration"].Value;
                     }
 
-                    string tmp1 = TimDoubleToString(d, 3);
-                    dgv_lumiere[e.ColumnIndex, e.RowIndex].Value = tmp1;
+                    dgv_lumiere[e.ColumnIndex, e.RowIndex].Value = TimDoubleToString(d, 3);
 
                     dgv_lumiere.Rows[e.RowIndex].Cells["lum_dtime"].Value = d;
                     sort_dgv_lum = true;
@@ -1029,8 +1023,7 @@ namespace Regie_Synchro2
             // retourne OK si pas trouvé
             DialogResult dr=DialogResult.OK;
 
-            string ss = "*."+s;
-            string[] file_en_liste = Directory.GetFiles(AppSets.RsFolder, ss);
+            string[] file_en_liste = Directory.GetFiles(AppSets.RsFolder, "*." + s);
 
             foreach (string file in file_en_liste)
             {

@@ -76,8 +76,7 @@ namespace Regie_Synchro2
         return;
       }
       int n_tries = 5;
-      string str;
-      str = "";
+      string str = "";
       if (interface_infos.status != status_notfound)
       {
         while (n_tries > 0)
@@ -186,7 +185,7 @@ namespace Regie_Synchro2
                 }
               }
             }
-            catch (Exception ex3)
+            catch
             {
               interface_infos.status = status_notfound;
             }
@@ -312,7 +311,7 @@ namespace Regie_Synchro2
 				{
 					using (var s = client.GetStringAsync(MainForm.AppSets.UpdateBaseUrl + "vers_x.txt"))
 					{
-						string str = s.Result.ToString();
+						string str = s.Result;
 						string[] str_splited = str.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
 						foreach (string str2 in str_splited)
 						{
@@ -369,8 +368,7 @@ namespace Regie_Synchro2
 								}
 								if (File.Exists(MainForm.AppSets.UpdateFileName))
 								{
-									StreamWriter sw;
-									sw = new StreamWriter(file_counter, false, Encoding.UTF8);
+									StreamWriter sw = new StreamWriter(file_counter, false, Encoding.UTF8);
 									sw.Write(MainForm.AccuTime().ToString());
 									sw.Close();
 									if (MainForm.AppSets.UpdateStatus == Constants.update_state_requ_forced)
