@@ -98,21 +98,19 @@ namespace Regie_Synchro2
             }
             else
             {
-                // Here "exist" is true when the file is not yet in the list, so a new entry is
-                // needed.
-                bool exist = true;
+                bool is_new = true;
                 foreach (Recent_Regies item in list_recent_regie)
                 {
                     if (item.regie_file == file_regie)
                     {
                         list_recent_regie.Remove(item);
                         list_recent_regie.Insert(0, item);
-                        exist = false;
+                        is_new = false;
                         break;
                     }
                 }
 
-                if (exist)
+                if (is_new)
                 {
                     Recent_Regies recent;
                     recent.regie_file = file_regie;
@@ -763,28 +761,28 @@ namespace Regie_Synchro2
             new_file_name = "";
             unitag = MakeUnitag();
             new_name = "";
-            string deco = "";
+            string prompt = "";
             string title = "";
             string exten = "";
             switch (action)
             {
                 case "numnew":
                     {
-                        deco = "Donnez un nom à ce numéro";
+                        prompt = "Donnez un nom à ce numéro";
                         title = "Nouveau numéro";
                         exten = "rsnum";
                         break;
                     }
                 case "numsaveas":
                     {
-                        deco = "Donnez un nom à cette copie numéro";
+                        prompt = "Donnez un nom à cette copie numéro";
                         title = "Créer une copie du numéro";
                         exten = "rsnum";
                         break;
                     }
                 case "numrename":
                     {
-                        deco = "Nouveau nom pour ce numéro";
+                        prompt = "Nouveau nom pour ce numéro";
                         title = "Renommer numéro";
                         exten = "rsnum";
                         old_file = Path.Combine(AppSets.RsFolder, old_file);
@@ -792,21 +790,21 @@ namespace Regie_Synchro2
                     }
                 case "regienew":
                     {
-                        deco = "Donnez un nom à cette régie";
+                        prompt = "Donnez un nom à cette régie";
                         title = "Nouvelle régie";
                         exten = "rsrgi";
                         break;
                     }
                 case "regiesaveas":
                     {
-                        deco = "Donnez un nom à cette copie de la régie";
+                        prompt = "Donnez un nom à cette copie de la régie";
                         title = "Créer une copie de la régie";
                         exten = "rsrgi";
                         break;
                     }
                 case "regierename":
                     {
-                        deco = "Donnez un nouveau nom à cette régie";
+                        prompt = "Donnez un nouveau nom à cette régie";
                         title = "Renommer la régie";
                         exten = "rsrgi";
                         old_file = Path.Combine(AppSets.RsFolder, old_file);
@@ -821,7 +819,7 @@ namespace Regie_Synchro2
 
             while (true)
             {
-                new_name = Interaction.InputBox(deco, title, old_name);
+                new_name = Interaction.InputBox(prompt, title, old_name);
                 new_name = new_name.Trim();
                 if (new_name == "")
                 {
